@@ -11,7 +11,7 @@ public class ShopReceiver : MonoBehaviour
         {
             PlayerController.sInstance.Advertisement = false;
             PlayerController.sInstance.DisableAdvertisement();
-            PlayerController.sInstance.ItemCount[(int) ItemType.ADVERTISEMENT] = 1;
+            PlayerController.sInstance.ItemCount[(int) ItemType.REMOVE_AD] = 1;
 
             if (GUIPanelManager.GetPanel("ShopPanel").gameObject.active)
             {

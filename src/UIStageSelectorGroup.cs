@@ -18,10 +18,3 @@ public class UIStageSelectorGroup
 	}
 }
 
-public enum GameState
-{ 
-	STATUS,
-	MAIN,
-	TUTORIAL,
-	OPENING
-}

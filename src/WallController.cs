@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public delegate void WallDestory(WallController wall);
-
 public class WallController : MonoBehaviour {
     public float MaxHP;
 
