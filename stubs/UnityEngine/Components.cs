@@ -279,6 +279,9 @@ namespace UnityEngine
 		public void Stop() { mPlayer.Stop(); }
 		public void Stop(string name) { if (IsPlaying(name)) mPlayer.Stop(); }
 
+		/// <summary>The default clip plays again each time the object becomes active.</summary>
+		internal void OnActivated() { mAutoPlayed = false; }
+
 		void IAnimated.Advance(float deltaTime)
 		{
 			if (!enabled) return;

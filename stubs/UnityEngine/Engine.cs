@@ -141,6 +141,7 @@ namespace UnityEngine
 			if (go.mPrefab || sDeferred != null) return;
 			foreach (Component aComponent in go.mComponents.ToArray())
 			{
+				if (go.mActive && aComponent is Animation) ((Animation)aComponent).OnActivated();
 				if (go.mActive) Wake(aComponent);
 				else if (aComponent is MonoBehaviour && ((MonoBehaviour)aComponent).mAwoken)
 				{

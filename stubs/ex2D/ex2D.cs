@@ -45,6 +45,7 @@ public class exSpriteAnimation : MonoBehaviour, IAnimated
 {
 	[SerializeField] List<AnimationClip> mClips = new List<AnimationClip>();
 	ClipPlayer mPlayer = new ClipPlayer();
+	string mLast;
 
 	/// <summary>Adds a clip (the first one is the default) whose events are sent to this object.</summary>
 	public void AddClip(string name, float length, params AnimationEvent[] events)
@@ -66,13 +67,13 @@ public class exSpriteAnimation : MonoBehaviour, IAnimated
 	public void Play(string name)
 	{
 		AnimationClip aClip = Find(name);
-		if (aClip != null) mPlayer.Play(aClip);
+		if (aClip != null) { mPlayer.Play(aClip); mLast = name; }
 	}
-	public void PlayDefault() { if (mClips.Count > 0) mPlayer.Play(mClips[0]); }
+	public void PlayDefault() { if (mClips.Count > 0) Play(mClips[0].name); }
 	public void Stop() { mPlayer.Stop(); }
 	public bool IsPlaying(string name) { return mPlayer.IsPlaying && mPlayer.mClip.name == name; }
 	/// <summary>The clip playing now, or the last one started (null before any).</summary>
-	public string CurrentClip { get { return mPlayer.mClip == null ? null : mPlayer.mClip.name; } }
+	public string CurrentClip { get { return mLast; } }
 
 	void IAnimated.Advance(float deltaTime)
 	{
