@@ -230,8 +230,7 @@ namespace UnityEngine
 				if (mClip != aClip) return;
 				bool aDue = aEvent.time >= aFrom && (aEvent.time < aTo || (aEnded && aEvent.time <= aClip.length));
 				if (!aDue) continue;
-				object aArg = aEvent.objectReferenceParameter != null ? (object)aEvent.objectReferenceParameter : aEvent.stringParameter;
-				target.SendMessage(aEvent.functionName, aArg);
+				target.SendMessage(aEvent.functionName, aEvent);
 			}
 			if (mClip != aClip || !aEnded) return;
 			if (aClip.wrapMode == WrapMode.Loop && aClip.length > 0) mTime = aTo - aClip.length;

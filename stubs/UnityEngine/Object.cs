@@ -312,6 +312,9 @@ namespace UnityEngine
 				ParameterInfo[] aParameters = aMethod.GetParameters();
 				if (aParameters.Length == 0) return aMethod.Invoke(target, null);
 				Type aType = aParameters[0].ParameterType;
+				AnimationEvent aEvent = arg as AnimationEvent;
+				if (aEvent != null && aType != typeof(AnimationEvent))
+					arg = aType == typeof(int) ? aEvent.intParameter : aType == typeof(float) ? aEvent.floatParameter : aType == typeof(string) ? aEvent.stringParameter : (object)aEvent.objectReferenceParameter;
 				if (arg == null && aType.IsValueType) arg = Activator.CreateInstance(aType);
 				return aMethod.Invoke(target, new object[] { arg });
 			}
