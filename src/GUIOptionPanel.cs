@@ -23,6 +23,7 @@ public class GUIOptionPanel : GUIPanel
 	{
 		string strName = iTransform.name.Replace("Button", string.Empty);
 		if( iTransform.name == "OptionBack" ) {
+			PlayerController.sInstance.SaveGame();
 			Toggle ();
 		}
 		if( strName == "BGM" ) {
