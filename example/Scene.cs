@@ -57,7 +57,8 @@ public static class Scene
 		Obj("GameString").AddComponent<GameString>().Strings = ReadStrings();
 		Obj("ShopItems").AddComponent<ShopItems>();
 		SystemController system = Obj("SystemController").AddComponent<SystemController>();
-		system.EnemyList = Many(16, i => Enemy(i == 0 ? "MIGAWARI" : ((EnemyID)i).ToString()));
+		// EnemyGenerator picks a prefab by EnemyID value, MIGAWARI taking slot 0; META (ID 0 means "the wave's default") comes last.
+		system.EnemyList = Many(17, i => Enemy(i == 0 ? "MIGAWARI" : i == 16 ? "META" : ((EnemyID)i).ToString()));
 		WaveController waves = Obj("WaveController").AddComponent<WaveController>();
 		AdviceMessages advice = Obj("AdviceMessages").AddComponent<AdviceMessages>();
 		Obj("ShopReceiver").AddComponent<ShopReceiver>();
