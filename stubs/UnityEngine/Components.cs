@@ -9,7 +9,6 @@ namespace UnityEngine
 	[Serializable]
 	public class Material
 	{
-		public string name = "";
 		[SerializeField] List<string> mNames = new List<string>();
 		[SerializeField] List<Color> mColors = new List<Color>();
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
@@ -35,19 +34,16 @@ namespace UnityEngine
 			get { if (mMaterial == null) mMaterial = new Material(); return mMaterial; }
 			set { mMaterial = value; }
 		}
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 
 	public class TrailRenderer : Renderer
 	{
-		public float time;
 		public float startWidth, endWidth;
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 	}
 
 	public class BoxCollider : Collider
@@ -106,9 +102,7 @@ namespace UnityEngine
 	/// <summary>An orthographic camera looking along +z from its position; one world unit is 2*orthographicSize/Screen.height pixels.</summary>
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 400f;
-		public float depth;
 
 		public static Camera main
 		{
@@ -146,8 +140,6 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public float length;
-		public AudioClip() { }
 		public AudioClip(string name) { this.name = name; }
 	}
 
@@ -157,10 +149,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float pitch = 1f;
-		public float volume = 1f;
-		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 		public AudioVelocityUpdateMode velocityUpdateMode;
 		/// <summary>Whether the clip is playing (set by Play, cleared by Stop).</summary>
 		public bool isPlaying { get; private set; }
@@ -274,9 +262,7 @@ namespace UnityEngine
 			return true;
 		}
 		public void Blend(string animation) { Play(animation); }
-		public void CrossFade(string animation) { Play(animation); }
 		public void Stop() { mPlayer.Stop(); }
-		public void Stop(string name) { if (IsPlaying(name)) mPlayer.Stop(); }
 
 		/// <summary>The default clip plays again each time the object becomes active.</summary>
 		internal void OnActivated() { mAutoPlayed = false; }

@@ -25,7 +25,7 @@ namespace UnityEngine
 
 	public static class Engine
 	{
-		class Timer { public MonoBehaviour Owner; public string Method; public float Time; public float Repeat; }
+		class Timer { public MonoBehaviour Owner; public string Method; public float Time; }
 		class PendingDestroy { public Object Target; public float Time; }
 
 		static List<GameObject> sObjects = new List<GameObject>();
@@ -145,7 +145,7 @@ namespace UnityEngine
 				if (go.mActive) Wake(aComponent);
 				else if (aComponent is MonoBehaviour && ((MonoBehaviour)aComponent).mAwoken)
 				{
-					StopCoroutines((MonoBehaviour)aComponent, null);
+					StopCoroutines((MonoBehaviour)aComponent);
 					if (((MonoBehaviour)aComponent).enabled) Messages.Send(aComponent, "OnDisable", null);
 				}
 			}
@@ -273,41 +273,26 @@ namespace UnityEngine
 			sCoroutines.RemoveAll(c => c.mDone);
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+		/// <summary>Deactivating an object stops its scripts' coroutines.</summary>
+		static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine aCoroutine in sCoroutines)
-			{
-				if (aCoroutine.mOwner != owner) continue;
-				IEnumerator aBottom = null;
-				foreach (IEnumerator aRoutine in aCoroutine.mStack) aBottom = aRoutine;
-				if (methodName == null || (aBottom != null && aBottom.GetType().Name.Contains("<" + methodName + ">"))) aCoroutine.mDone = true;
-			}
+				if (aCoroutine.mOwner == owner) aCoroutine.mDone = true;
 		}
 
 		// Invoke timers
 
-		internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void Invoke(MonoBehaviour owner, string method, float time)
 		{
-			sTimers.Add(new Timer { Owner = owner, Method = method, Time = Time.time + time, Repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			sTimers.RemoveAll(t => t.Owner == (object)owner && (method == null || t.Method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return sTimers.Exists(t => t.Owner == (object)owner && t.Method == method);
+			sTimers.Add(new Timer { Owner = owner, Method = method, Time = Time.time + time });
 		}
 
 		static void RunTimers()
 		{
 			foreach (Timer aTimer in sTimers.ToArray())
 			{
-				if (Time.time + 0.0001f < aTimer.Time || !sTimers.Contains(aTimer)) continue;
-				if (aTimer.Repeat >= 0) aTimer.Time += Math.Max(aTimer.Repeat, Time.deltaTime);
-				else sTimers.Remove(aTimer);
+				if (Time.time + 0.0001f < aTimer.Time) continue;
+				sTimers.Remove(aTimer);
 				if (aTimer.Owner.IsAlive) Messages.Send(aTimer.Owner, aTimer.Method, null);
 			}
 			sTimers.RemoveAll(t => !t.Owner.IsAlive);

@@ -39,7 +39,7 @@ namespace UnityEngine
 			Object aClone = Cloner.Clone(original, null);
 			Transform aTransform = aClone is GameObject ? ((GameObject)aClone).transform : ((Component)aClone).transform;
 			aTransform.position = position;
-			aTransform.rotation = rotation;
+			aTransform.localRotation = rotation;
 			return aClone;
 		}
 
@@ -49,8 +49,6 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			Engine.ScheduleDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object obj) { }
 
 		public static T[] FindObjectsOfType<T>() where T : Component
 		{
@@ -59,14 +57,7 @@ namespace UnityEngine
 				if (aObject.active) aList.AddRange(aObject.GetComponents<T>());
 			return aList.ToArray();
 		}
-		public static T FindObjectOfType<T>() where T : Component
-		{
-			T[] aFound = FindObjectsOfType<T>();
-			return aFound.Length > 0 ? aFound[0] : null;
-		}
 	}
-
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public sealed class GameObject : Object
 	{
@@ -77,7 +68,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -100,7 +90,6 @@ namespace UnityEngine
 				Engine.OnActiveChanged(this);
 			}
 		}
-		public bool activeSelf { get { return mActive; } }
 		public bool activeInHierarchy { get { return mActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		internal bool IsLive { get { return IsAlive && !mPrefab; } }
 
@@ -109,9 +98,6 @@ namespace UnityEngine
 			active = state;
 			foreach (Transform aChild in transform.Children()) aChild.gameObject.SetActiveRecursively(state);
 		}
-		public void SetActive(bool state) { active = state; }
-
-		public bool CompareTag(string iTag) { return tag == iTag; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
@@ -134,12 +120,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component aComponent in mComponents)
-				if (aComponent.IsAlive && aComponent.GetType().Name == type) return aComponent;
-			return null;
-		}
 		public T[] GetComponents<T>() where T : Component
 		{
 			List<T> aList = new List<T>();
@@ -167,8 +147,7 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		public void SendMessage(string methodName, object value)
 		{
 			foreach (Component aComponent in mComponents.ToArray())
 				if (aComponent.IsAlive && aComponent is MonoBehaviour) Messages.Send(aComponent, methodName, value);
@@ -178,11 +157,6 @@ namespace UnityEngine
 		{
 			for (Transform aTransform = transform; aTransform != null; aTransform = aTransform.parent)
 				aTransform.gameObject.SendMessage(methodName, value);
-		}
-		public void BroadcastMessage(string methodName, object value = null)
-		{
-			SendMessage(methodName, value);
-			foreach (Transform aChild in transform.Children()) aChild.gameObject.BroadcastMessage(methodName, value);
 		}
 
 		public Animation animation { get { return GetComponent<Animation>(); } }
@@ -219,13 +193,10 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() where T : Component { return mGameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return mGameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
-		public bool CompareTag(string iTag) { return mGameObject.tag == iTag; }
 		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { mGameObject.SendMessage(methodName, value, options); }
 		public void SendMessageUpwards(string methodName) { mGameObject.SendMessageUpwards(methodName); }
 		public void SendMessageUpwards(string methodName, object value) { mGameObject.SendMessageUpwards(methodName, value); }
-		public void BroadcastMessage(string methodName, object value = null) { mGameObject.BroadcastMessage(methodName, value); }
 
 		public Animation animation { get { return mGameObject.animation; } }
 		public Renderer renderer { get { return mGameObject.renderer; } }
@@ -256,15 +227,7 @@ namespace UnityEngine
 		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Messages.Call(this, methodName, null)); }
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-		public static void print(object message) { Debug.Log(message); }
+		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
 	}
 
 	/// <summary>Calls a script's message method by name: most-derived type first, any visibility; fields are not methods.</summary>
@@ -332,8 +295,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{

@@ -10,26 +10,21 @@ namespace UnityEngine
 	{
 		static float sTime;
 		public static int captureFramerate;
-		public static float timeScale = 1f;
-		public static int frameCount;
 		public static float time { get { return sTime; } }
-		public static float deltaTime { get { return (captureFramerate > 0 ? 1f / captureFramerate : 1f / 25f) * timeScale; } }
-		public static float realtimeSinceStartup { get { return sTime; } }
-		internal static void Advance() { sTime += deltaTime; frameCount++; }
-		internal static void Reset() { sTime = 0; frameCount = 0; captureFramerate = 0; timeScale = 1f; }
+		public static float deltaTime { get { return captureFramerate > 0 ? 1f / captureFramerate : 1f / 25f; } }
+		internal static void Advance() { sTime += deltaTime; }
+		internal static void Reset() { sTime = 0; captureFramerate = 0; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
 
-	public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13, Menu = 319 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	public static class Input
 	{
@@ -51,7 +46,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && sHeld && !sWasHeld; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !sHeld && sWasHeld; }
 		public static bool GetKey(KeyCode key) { return sKeys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return sKeys.Contains(key); }
 	}
 
 	public static class Screen
@@ -62,15 +56,11 @@ namespace UnityEngine
 		public static void SetResolution(int iWidth, int iHeight, bool fullscreen) { width = iWidth; height = iHeight; }
 	}
 
-	public enum SystemLanguage { Chinese, English, Japanese, Korean, Unknown }
-	public enum RuntimePlatform { Android }
+	public enum SystemLanguage { Chinese, English, Japanese, Korean }
 
 	public static class Application
 	{
 		public static int targetFrameRate = -1;
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-		public static bool isEditor { get { return false; } }
 		/// <summary>The URLs opened so far (the phone would open them in its browser).</summary>
 		public static List<string> OpenedURLs = new List<string>();
 		public static void OpenURL(string url)
@@ -78,7 +68,6 @@ namespace UnityEngine
 			OpenedURLs.Add(url);
 			Engine.Report("[url] " + url);
 		}
-		public static void Quit() { Engine.Report("[device] quit"); }
 	}
 
 	/// <summary>Saved settings: in memory, written to the file that the host names in FilePath.</summary>
@@ -113,13 +102,6 @@ namespace UnityEngine
 			return sValues.TryGetValue(key, out aValue) && int.TryParse(aValue, out aResult) ? aResult : defaultValue;
 		}
 		public static void SetInt(string key, int value) { sValues[key] = value.ToString(); }
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			string aValue;
-			float aResult;
-			return sValues.TryGetValue(key, out aValue) && float.TryParse(aValue, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out aResult) ? aResult : defaultValue;
-		}
-		public static void SetFloat(string key, float value) { sValues[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue)
 		{
@@ -127,8 +109,6 @@ namespace UnityEngine
 			return sValues.TryGetValue(key, out aValue) ? aValue : defaultValue;
 		}
 		public static void SetString(string key, string value) { sValues[key] = (value ?? "").Replace("\t", " ").Replace("\n", " "); }
-		public static bool HasKey(string key) { return sValues.ContainsKey(key); }
-		public static void DeleteKey(string key) { sValues.Remove(key); }
 		public static void DeleteAll() { sValues.Clear(); }
 		public static void Save()
 		{
@@ -150,14 +130,12 @@ namespace UnityEngine
 			Object aAsset;
 			return sAssets.TryGetValue(path, out aAsset) ? aAsset : null;
 		}
-		public static Object Load(string path, Type systemTypeInstance) { return Load(path); }
 		public static void UnloadUnusedAssets() { }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { }
-		public static void LogWarning(object message) { }
 		public static void LogError(object message) { Engine.Report("[error] " + message); }
 	}
 

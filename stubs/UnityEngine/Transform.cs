@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		[SerializeField] Vector3 mLocalPosition;
@@ -67,11 +65,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform aChild in Children()) aChild.parent = null;
-		}
-
 		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; } }
 		public Vector3 localScale { get { return mLocalScale; } set { mLocalScale = value; } }
 		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; } }
@@ -93,19 +86,8 @@ namespace UnityEngine
 			}
 		}
 
-		public Quaternion rotation
-		{
-			get { return mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation; }
-			set { mLocalRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
-		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return mLocalRotation.eulerAngles; } set { mLocalRotation = Quaternion.Euler(value); } }
-
 		public void Translate(Vector3 translation) { position += translation; }
-		public void Translate(Vector3 translation, Space relativeTo) { position += translation; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 eulerAngles) { mLocalRotation = mLocalRotation * Quaternion.Euler(eulerAngles); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
 		public Vector3 TransformPoint(Vector3 point) { return position + Vector3.Scale(lossyScale, point); }
 	}
