@@ -36,9 +36,8 @@ public class exSpriteBorder : exSpriteBase
 
 public class exSoftClip : MonoBehaviour
 {
-	/// <summary>How many times the clip list was rebuilt (after the scroll view's children changed).</summary>
-	public int ClipListUpdates;
-	public void UpdateClipList() { ClipListUpdates++; }
+	/// <summary>Rebuilds the clipped list after the scroll view's children changed; nothing is drawn here, so nothing to do.</summary>
+	public void UpdateClipList() { }
 }
 
 public class exSpriteAnimation : MonoBehaviour, IAnimated
