@@ -58,7 +58,11 @@ public static class Scene
 		Obj("ShopItems").AddComponent<ShopItems>();
 		SystemController system = Obj("SystemController").AddComponent<SystemController>();
 		// EnemyGenerator picks a prefab by EnemyID value, MIGAWARI taking slot 0; META (ID 0 means "the wave's default") comes last.
-		system.EnemyList = Many(17, i => Enemy(i == 0 ? "MIGAWARI" : i == 16 ? "META" : ((EnemyID)i).ToString()));
+		// The healers' spell: it flies to the healed enemy and bursts there.
+		GameObject heal = Obj("MagicHeal");
+		heal.AddComponent<ParticleEmitter>();
+		heal.AddComponent<MagicHeal>().MagicHealChild = Prefab(Sprite("MagicHealChild", null));
+		system.EnemyList = Many(17, i => Enemy(i == 0 ? "MIGAWARI" : i == 16 ? "META" : ((EnemyID)i).ToString(), Prefab(heal)));
 		WaveController waves = Obj("WaveController").AddComponent<WaveController>();
 		AdviceMessages advice = Obj("AdviceMessages").AddComponent<AdviceMessages>();
 		Obj("ShopReceiver").AddComponent<ShopReceiver>();
@@ -538,10 +542,10 @@ public static class Scene
 		return Prefab(go);
 	}
 
-	static GameObject Enemy(string name)
+	static GameObject Enemy(string name, GameObject heal)
 	{
 		GameObject go = Sprite(name, null);
-		go.AddComponent<EnemyController>();
+		go.AddComponent<EnemyController>().MagicHealPrefab = heal;
 		Anim(go, Clip("Stay", 1f), Clip("Walk", 0.3f), Clip("Attack", 0.3f), Clip("Damage", 0.2f), Clip("Death", 0.4f));
 		return Prefab(go);
 	}

@@ -36,6 +36,24 @@ public class EnemyTests : Play
 	}
 
 	[Fact]
+	public void AHealerHealsHurtEnemiesOnItsTurnInsteadOfWalking()
+	{
+		Battle(1);
+		EnemyController healer = Enemies[0], hurt = Enemies[1];
+		float y = healer.transform.position.y, full = hurt.HP;
+		healer.HealCount = 1;
+		healer.HealStrength = full;
+		hurt.HP = full / 2;
+		Turn();
+		Assert.Equal(full, hurt.HP);
+		Assert.Equal(y, healer.transform.position.y);
+		Assert.Contains(Engine.Objects, go => go.GetComponent<MagicHeal>() != null);
+		Do("wait 3");
+		Turn();
+		Assert.Equal(y - 64, healer.transform.position.y);
+	}
+
+	[Fact]
 	public void AFrozenEnemySkipsItsAdvance()
 	{
 		Battle(6, "StageStar", Stars(5));
