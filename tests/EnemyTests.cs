@@ -71,6 +71,22 @@ public class EnemyTests : Play
 	}
 
 	[Fact]
+	public void APoisonedEnemyLosesHPOnEachAdvance()
+	{
+		Battle(6, "StageStar", Stars(5));
+		Turn();
+		EnemyController poisoned = Enemies.First(e => e.Column == 4);
+		Lay("...444.", ".......", ".......", ".......", ".......");
+		Do("tile 3", "wait 1");
+		float hp = poisoned.HP;
+		Turn();
+		Assert.True(poisoned.HP < hp);
+		hp = poisoned.HP;
+		Turn();
+		Assert.True(poisoned.HP < hp);
+	}
+
+	[Fact]
 	public void AnEnemyPastABrokenWallEndsTheStageOnce()
 	{
 		Battle(1);
