@@ -145,12 +145,12 @@ public static class Program
 		PuzzleItem tile = TileAt(cell, output);
 		if (tile == null) return;
 		int index = Array.IndexOf(new[] { "left", "right", "up", "down" }, direction);
-		Vector2 step = index < 0 ? Vector2.zero : new Vector2(index == 0 ? -1 : index == 1 ? 1 : 0, index == 2 ? 1 : index == 3 ? -1 : 0);
-		if (step == Vector2.zero)
+		if (index < 0)
 		{
 			output.WriteLine("direction: left, right, up or down");
 			return;
 		}
+		Vector2 step = new[] { new Vector2(-1, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(0, -1) }[index];
 		Vector2 at = ScreenOf(tile.gameObject);
 		CheckFront(tile.gameObject, at, output);
 		Press(at, at + step * PlayerController.sInstance.PuzzleGenerator.GridSize / (2f * Camera.main.orthographicSize / Screen.height));
@@ -205,7 +205,7 @@ public static class Program
 				else if (shows != "") labels.AppendLine("  " + Path(go, panel) + " " + shows);
 			}
 			// A panel slid off the screen may leave a button on it (the menu's castle).
-			if (Visible(panel) || buttons.Length > 0 || labels.Length > 0) text.AppendLine("[" + Name(panel) + (Visible(panel) ? "" : ", hidden") + "]" + buttons.ToString().Replace("](", "]("));
+			if (Visible(panel) || buttons.Length > 0 || labels.Length > 0) text.AppendLine("[" + Name(panel) + (Visible(panel) ? "" : ", hidden") + "]" + buttons);
 			text.Append(labels);
 		}
 		foreach (GameObject go in loose)

@@ -256,8 +256,6 @@ namespace UnityEngine
 			return aMethod;
 		}
 
-		internal static bool Has(Component target, string name) { return Find(target.GetType(), name) != null; }
-
 		/// <summary>Sends a message: a method that returns an enumerator runs as a coroutine.</summary>
 		internal static void Send(Component target, string name, object arg)
 		{
