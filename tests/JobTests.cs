@@ -365,11 +365,14 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void Job20_PhoneTracksPagesAndAsksForAReviewAfterStage7()
+	public void Job20_PauseMutesUntilThePhoneResumesTracksPagesAndAsksForAReviewAfterStage7()
 	{
 		Battle(7, "StageStar", Stars(6));
-		Do("pause");
+		Do("pause", "wait 0.5");
 		Assert.Contains("trackPageView /stage/7", Android.Device.Calls);
+		Assert.Contains("(muted)", Program.Show());
+		Do("resume", "wait 0.2");
+		Assert.DoesNotContain("(muted)", Program.Show());
 		DebugPanel("Win");
 		Do("wait 6");
 		Assert.Contains("goReview", Android.Device.Calls);

@@ -10,6 +10,8 @@ namespace Android
 	{
 		/// <summary>The calls the game made to the phone, in order ("trackPageView /stage/1").</summary>
 		public static List<string> Calls = new List<string>();
+		/// <summary>Set from the phone's pause of the app until its resume: sound may not resume yet.</summary>
+		internal static bool Paused;
 
 		internal static void Record(string call)
 		{
@@ -22,8 +24,8 @@ namespace Android
 	{
 		/// <summary>The phone's clock, as text that DateTime.Parse reads.</summary>
 		public static string getApplicationBootTime() { return DateTime.Now.ToString("s"); }
-		/// <summary>0: sound may resume.</summary>
-		public static int getSoundResume() { return 0; }
+		/// <summary>0: sound may resume; 1: the app is paused, not yet.</summary>
+		public static int getSoundResume() { return Device.Paused ? 1 : 0; }
 		public static void goReview() { Device.Record("goReview"); }
 		public static void goDeveloperSite() { Device.Record("goDeveloperSite"); }
 		public static void setShopMode(bool flag) { Device.Record("setShopMode " + flag); }

@@ -81,6 +81,7 @@ namespace UnityEngine
 			Application.OpenedURLs.Clear();
 			Handheld.VibrateCount = 0;
 			Android.Device.Calls.Clear();
+			Android.Device.Paused = false;
 			AudioListener.pause = false;
 			AudioListener.volume = 1f;
 			Screen.SetResolution(480, 800, true);
@@ -161,6 +162,7 @@ namespace UnityEngine
 		/// <summary>Sends OnApplicationPause(paused) to every running script, as the phone does on pause and resume.</summary>
 		public static void ApplicationPause(bool paused)
 		{
+			Android.Device.Paused = paused;
 			foreach (MonoBehaviour aScript in Scripts())
 				if (aScript.mAwoken) Messages.Send(aScript, "OnApplicationPause", paused);
 		}
