@@ -278,10 +278,12 @@ public static class Scene
 		face.MenuButton = Button("Menu", F, 0, 0);
 		face.menuUI = Button("MenuOpen", F, 1, 0);
 		face.Items = Obj("Items", F);
-		Anim(face.Items, Clip("ItemsShow", 0.2f), Clip("ItemsHide", 0.2f));
+		// The item block slides in from the right of the screen and back out.
+		Anim(face.Items, Slide("ItemsShow", 480, 0), Slide("ItemsHide", 0, 480));
 		face.ItemBlock = Obj("ItemBlock", face.Items);
 		// Each item button's first child is its count label.
 		face.ItemCountList = Many(3, i => Label(((ItemType)i).ToString(), Button(string.Format("Item_{0:000}", i + 1), face.ItemBlock, 2 + i, 0)));
+		face.Items.transform.localPosition = new Vector3(480, 0, 0);
 		face.startUI = Label("Start", F, "", "UI_START").gameObject;
 		Anim(face.startUI, Clip("AnimateStart", 1f));
 		face.startUI.AddComponent<AnimationHelper>().Finish = AnimationHelper.ANIMATION_FINISH.DEACTIVE;
@@ -488,6 +490,14 @@ public static class Scene
 		clip.name = name;
 		clip.length = length;
 		foreach (AnimationEvent e in events) clip.AddEvent(e);
+		return clip;
+	}
+
+	/// <summary>A 0.2 s clip that moves the object's x from fromX to toX.</summary>
+	static AnimationClip Slide(string name, float fromX, float toX)
+	{
+		AnimationClip clip = Clip(name, 0.2f);
+		clip.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0f, fromX, 0.2f, toX));
 		return clip;
 	}
 

@@ -140,7 +140,11 @@ public class JobTests : Play
 		Assert.Contains(Str("HERO_001"), Text("HeroName/Name"));
 		WallController wall = WallGenerator.sInstance.GetWall(3);
 		wall.Damage(4);
-		Do("tap MenuOpen", "wait 1", "tap Item_001");
+		Assert.Contains(" Menu MenuOpen", Program.Show());
+		Assert.DoesNotContain("Item_001", Program.Show());
+		Do("tap MenuOpen", "wait 1");
+		Assert.Contains("Item_001[1]", Program.Show());
+		Do("tap Item_001");
 		Touch(new Vector3(wall.transform.position.x, WallGenerator.sInstance.transform.position.y + 30, 0));
 		Assert.Equal(wall.MaxHP, wall.CurrentHP);
 		Assert.Equal("0", Text("Item_001/POTION"));
@@ -157,6 +161,8 @@ public class JobTests : Play
 		Do("tap Item_003", "wait 3");
 		Assert.Single(Board.PlaceObjects.Select(t => t.PuzzleType).Distinct());
 		Assert.Equal(new[] { 0, 0, 0 }, Player.ItemCount.Take(3));
+		Do("tap MenuOpen", "wait 1");
+		Assert.DoesNotContain("Item_001", Program.Show());
 	}
 
 	[Fact]

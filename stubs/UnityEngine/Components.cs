@@ -1,6 +1,6 @@
 // Stand-in for the game engine's built-in components: Renderer and Material, colliders with the
 // orthographic Camera and Physics.Raycast, audio, particle emitter, and the legacy Animation with
-// clips whose events are sent to the object as messages.
+// clips whose position curves move the object and whose events are sent to it as messages.
 using System;
 using System.Collections.Generic;
 
@@ -185,13 +185,62 @@ namespace UnityEngine
 		public Object objectReferenceParameter;
 	}
 
+	/// <summary>A curve through two keys: linear between them, flat outside.</summary>
+	public class AnimationCurve
+	{
+		float mTimeStart, mValueStart, mTimeEnd, mValueEnd;
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			AnimationCurve aCurve = new AnimationCurve();
+			aCurve.mTimeStart = timeStart;
+			aCurve.mValueStart = valueStart;
+			aCurve.mTimeEnd = timeEnd;
+			aCurve.mValueEnd = valueEnd;
+			return aCurve;
+		}
+
+		public float Evaluate(float time)
+		{
+			float aT = mTimeEnd > mTimeStart ? Mathf.Clamp01((time - mTimeStart) / (mTimeEnd - mTimeStart)) : 1f;
+			return mValueStart + (mValueEnd - mValueStart) * aT;
+		}
+	}
+
 	public class AnimationClip : Object
 	{
 		public float length;
 		public WrapMode wrapMode;
 		[SerializeField] List<AnimationEvent> mEvents = new List<AnimationEvent>();
+		List<string> mCurvePaths = new List<string>();
+		List<char> mCurveAxes = new List<char>();
+		List<AnimationCurve> mCurves = new List<AnimationCurve>();
 		public void AddEvent(AnimationEvent evt) { mEvents.Add(evt); }
 		internal List<AnimationEvent> Events { get { return mEvents; } }
+
+		/// <summary>Animates a Transform's "localPosition.x", ".y" or ".z" of the object at relativePath ("" for the animated object itself).</summary>
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			mCurvePaths.Add(relativePath);
+			mCurveAxes.Add(propertyName[propertyName.Length - 1]);
+			mCurves.Add(curve);
+		}
+
+		/// <summary>Puts the curves' values at time onto the objects they animate.</summary>
+		internal void Sample(GameObject target, float time)
+		{
+			for (int i = 0; i < mCurves.Count; i++)
+			{
+				Transform aTransform = mCurvePaths[i] == "" ? target.transform : target.transform.Find(mCurvePaths[i]);
+				if (aTransform == null) continue;
+				Vector3 aPosition = aTransform.localPosition;
+				float aValue = mCurves[i].Evaluate(time);
+				if (mCurveAxes[i] == 'x') aPosition.x = aValue;
+				else if (mCurveAxes[i] == 'y') aPosition.y = aValue;
+				else aPosition.z = aValue;
+				aTransform.localPosition = aPosition;
+			}
+		}
 	}
 
 	/// <summary>Plays one clip at a time: advances it each frame and sends its events, stopping at its end unless it loops.</summary>
@@ -213,6 +262,7 @@ namespace UnityEngine
 			float aFrom = mTime, aTo = mTime + deltaTime;
 			mTime = aTo;
 			bool aEnded = aTo >= aClip.length;
+			aClip.Sample(target, Mathf.Min(aTo, aClip.length));
 			foreach (AnimationEvent aEvent in aClip.Events.ToArray())
 			{
 				if (mClip != aClip) return;
