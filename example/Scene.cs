@@ -62,7 +62,10 @@ public static class Scene
 		GameObject heal = Obj("MagicHeal");
 		heal.AddComponent<ParticleEmitter>();
 		heal.AddComponent<MagicHeal>().MagicHealChild = Prefab(Sprite("MagicHealChild", null));
-		system.EnemyList = Many(17, i => Enemy(i == 0 ? "MIGAWARI" : i == 16 ? "META" : ((EnemyID)i).ToString(), Prefab(heal)));
+		// The mages' bullet, cast at the wall they attack.
+		GameObject bullet = Sprite("MagicBullet", null);
+		bullet.AddComponent<MagicBullet>();
+		system.EnemyList = Many(17, i => Enemy(i == 0 ? "MIGAWARI" : i == 16 ? "META" : ((EnemyID)i).ToString(), Prefab(heal), Prefab(bullet)));
 		WaveController waves = Obj("WaveController").AddComponent<WaveController>();
 		AdviceMessages advice = Obj("AdviceMessages").AddComponent<AdviceMessages>();
 		Obj("ShopReceiver").AddComponent<ShopReceiver>();
@@ -79,6 +82,8 @@ public static class Scene
 		EnemyGenerator enemies = player.EnemyGenerator = stageObject.AddComponent<EnemyGenerator>();
 		enemies.EmitPoints = Many(7, i => Obj("EmitPoint" + i, stageObject));
 		enemies.EnemySize = new Vector2(64, 64);
+		enemies.IceSpritePrefab = Prefab(Sprite("IceSprite", null));
+		enemies.PoisonParticlePrefab = Prefab(Obj("PoisonParticle"));
 		WallGenerator walls = player.WallGenerator = Obj("WallGenerator", null, -192, -60).AddComponent<WallGenerator>();
 		walls.WallPoints = Many(7, i => Obj("WallPoint" + i, walls.gameObject));
 		walls.WallSize = new Vector2(64, 32);
@@ -552,10 +557,12 @@ public static class Scene
 		return Prefab(go);
 	}
 
-	static GameObject Enemy(string name, GameObject heal)
+	static GameObject Enemy(string name, GameObject heal, GameObject bullet)
 	{
 		GameObject go = Sprite(name, null);
-		go.AddComponent<EnemyController>().MagicHealPrefab = heal;
+		EnemyController enemy = go.AddComponent<EnemyController>();
+		enemy.MagicHealPrefab = heal;
+		enemy.MagicBulletPrefab = name.StartsWith("MAGE") ? bullet : null;
 		Anim(go, Clip("Stay", 1f), Clip("Walk", 0.3f), Clip("Attack", 0.3f), Clip("Damage", 0.2f), Clip("Death", 0.4f));
 		return Prefab(go);
 	}

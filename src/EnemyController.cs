@@ -64,9 +64,12 @@ public class EnemyController : MonoBehaviour
 	public exSprite mSprite;
 
 	/// <summary>
-	/// Sent to each healed enemy when HealCount is above 0; cast at the wall when set.
+	/// Sent to each healed enemy when HealCount is above 0.
 	/// </summary>
 	public GameObject MagicHealPrefab;
+	/// <summary>
+	/// Cast at the wall on each attack when set.
+	/// </summary>
 	public GameObject MagicBulletPrefab;
 
 	public event EnemyDestory OnDestroy;

@@ -23,7 +23,6 @@ public class GUIOptionPanel : GUIPanel
 	{
 		string strName = iTransform.name.Replace("Button", string.Empty);
 		if( iTransform.name == "OptionBack" ) {
-			PlayerController.sInstance.SaveGame();
 			Toggle ();
 		}
 		if( strName == "BGM" ) {
@@ -73,5 +72,11 @@ public class GUIOptionPanel : GUIPanel
 	{
 		base.OnEscape ();
 		Hide ();
+	}
+
+	// Both ways out (OptionBack and the back key) hide the panel, so the switches are saved here.
+	public override void OnPreHide ()
+	{
+		PlayerController.sInstance.SaveGame();
 	}
 }

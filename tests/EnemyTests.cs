@@ -21,6 +21,17 @@ public class EnemyTests : Play
 	}
 
 	[Fact]
+	public void AMageCastsAMagicBulletAtTheWallItAttacks()
+	{
+		Battle(11, "StageStar", Stars(10));
+		for (int i = 0; i < 6; i++) Turn();
+		Assert.DoesNotContain(Engine.Objects, go => go.GetComponent<MagicBullet>() != null);
+		Turn();
+		Assert.Contains(Engine.Objects, go => go.GetComponent<MagicBullet>() != null);
+		Do("wait 0.1");
+	}
+
+	[Fact]
 	public void ABulletKillsAnEnemyAndTheGeneratorCountsItsExpAndWaru()
 	{
 		Battle(1);
@@ -62,10 +73,13 @@ public class EnemyTests : Play
 		Lay("...000.", ".......", ".......", ".......", ".......");
 		Do("tile 3", "wait 1");
 		Assert.InRange(frozen.HP, 1, 2);
+		Assert.Equal(1, Children(frozen.gameObject, "IceSprite"));
 		float y = frozen.transform.position.y, freeY = free.transform.position.y;
 		Turn();
 		Assert.Equal(y, frozen.transform.position.y);
 		Assert.Equal(freeY - 64, free.transform.position.y);
+		Do("wait 0.1");
+		Assert.Equal(0, Children(frozen.gameObject, "IceSprite"));
 		Turn();
 		Assert.Equal(y - 64, frozen.transform.position.y);
 	}
@@ -78,6 +92,7 @@ public class EnemyTests : Play
 		EnemyController poisoned = Enemies.First(e => e.Column == 4);
 		Lay("...444.", ".......", ".......", ".......", ".......");
 		Do("tile 3", "wait 1");
+		Assert.Equal(1, Children(poisoned.gameObject, "PoisonParticle"));
 		float hp = poisoned.HP;
 		Turn();
 		Assert.True(poisoned.HP < hp);

@@ -204,6 +204,8 @@ public class JobTests : Play
 		Assert.Equal("NEXT", Text("ResultPanel/Next"));
 		Do("tap ButtonTwitter");
 		Assert.StartsWith("https://twitter.com/intent/tweet?text=Stage%201%20cleared", Application.OpenedURLs.Single());
+		Do("tap ButtonFaceBook");
+		Assert.Matches(@"^https://www\.facebook\.com/sharer/sharer\.php\?u=https%3A%2F%2Fplay\.google\.com%2Fstore%2Fapps%2Fdetails%3Fid%3D[\w.]+&.*quote=I%20cleared%20stage%201", Application.OpenedURLs.Last());
 		Do("tap ButtonNext", "wait 1");
 		Assert.True(Shown("StageSelectPanel"));
 		Assert.Equal(1, Children(((GUIStageSelectorPanel)Panel("StageSelectPanel")).StageButtons[1].gameObject, "NewIcon"));
@@ -230,7 +232,7 @@ public class JobTests : Play
 		Assert.False(Scene.Music.isPlaying);
 		Assert.Equal("SWOff", Find("ButtonBGM").GetComponent<exSpriteAnimation>().CurrentClip);
 		Assert.Equal(1, Handheld.VibrateCount);
-		Do("tap OptionBack", "wait 1");
+		Do("key", "wait 1");
 		Start();
 		Do("wait 1");
 		Assert.Equal(new[] { false, false, true }, new[] { Player.SettingBGM, Player.SettingSE, Player.SettingVibe });
