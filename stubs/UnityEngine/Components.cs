@@ -69,7 +69,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.MaxValue, -1); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, -1); }
 		/// <summary>Hits the nearest (smallest z) enabled box of an active object that holds the ray's x,y; layers are ignored.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
@@ -156,8 +155,7 @@ namespace UnityEngine
 		public List<AudioClip> PlayedOneShots = new List<AudioClip>();
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { PlayedOneShots.Add(clip); }
+		public void PlayOneShot(AudioClip clip) { PlayedOneShots.Add(clip); }
 	}
 
 	public class AudioListener : Behaviour

@@ -26,13 +26,11 @@ namespace UnityEngine
 	public static class Engine
 	{
 		class Timer { public MonoBehaviour Owner; public string Method; public float Time; }
-		class PendingDestroy { public Object Target; public float Time; }
-
 		static List<GameObject> sObjects = new List<GameObject>();
 		static List<Component> sComponents = new List<Component>();
 		static List<Coroutine> sCoroutines = new List<Coroutine>();
 		static List<Timer> sTimers = new List<Timer>();
-		static List<PendingDestroy> sDestroys = new List<PendingDestroy>();
+		static List<Object> sDestroys = new List<Object>();
 		static List<Component> sDeferred;
 
 		/// <summary>Each line the engine reports as it happens: exceptions, opened URLs, device calls, errors.</summary>
@@ -302,18 +300,18 @@ namespace UnityEngine
 
 		// Destroy
 
-		internal static void ScheduleDestroy(Object target, float delay)
+		/// <summary>Destroy takes effect at the end of the frame.</summary>
+		internal static void ScheduleDestroy(Object target)
 		{
-			sDestroys.Add(new PendingDestroy { Target = target, Time = Time.time + delay });
+			sDestroys.Add(target);
 		}
 
 		static void RunDestroys()
 		{
-			foreach (PendingDestroy aPending in sDestroys.ToArray())
+			foreach (Object aTarget in sDestroys.ToArray())
 			{
-				if (Time.time + 0.0001f < aPending.Time) continue;
-				sDestroys.Remove(aPending);
-				if (aPending.Target) DestroyNow(aPending.Target);
+				sDestroys.Remove(aTarget);
+				if (aTarget) DestroyNow(aTarget);
 			}
 		}
 

@@ -43,14 +43,13 @@ namespace UnityEngine
 			return aClone;
 		}
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
 			if (IsNull(obj)) return;
-			Engine.ScheduleDestroy(obj, t);
+			Engine.ScheduleDestroy(obj);
 		}
 
-		public static T[] FindObjectsOfType<T>() where T : Component
+		internal static T[] FindObjectsOfType<T>() where T : Component
 		{
 			List<T> aList = new List<T>();
 			foreach (GameObject aObject in Engine.Objects)
@@ -103,8 +102,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent aRequire in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type aNeeded in new Type[] { aRequire.m_Type0, aRequire.m_Type1 })
-					if (aNeeded != null && GetComponent(aNeeded) == null) AddComponent(aNeeded);
+				if (GetComponent(aRequire.m_Type0) == null) AddComponent(aRequire.m_Type0);
 			Component aComponent = (Component)Activator.CreateInstance(type, true);
 			aComponent.Attach(this);
 			mComponents.Add(aComponent);
@@ -133,17 +131,16 @@ namespace UnityEngine
 			T[] aAll = GetComponentsInChildren<T>();
 			return aAll.Length > 0 ? aAll[0] : null;
 		}
-		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(true); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+		public T[] GetComponentsInChildren<T>() where T : Component
 		{
 			List<T> aList = new List<T>();
-			CollectInChildren(aList, includeInactive);
+			CollectInChildren(aList);
 			return aList.ToArray();
 		}
-		void CollectInChildren<T>(List<T> list, bool includeInactive) where T : Component
+		void CollectInChildren<T>(List<T> list) where T : Component
 		{
-			if (includeInactive || mActive) list.AddRange(GetComponents<T>());
-			foreach (Transform aChild in transform.Children()) aChild.gameObject.CollectInChildren(list, includeInactive);
+			list.AddRange(GetComponents<T>());
+			foreach (Transform aChild in transform.Children()) aChild.gameObject.CollectInChildren(list);
 		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null); }
@@ -187,16 +184,11 @@ namespace UnityEngine
 		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 		public bool active { get { return mGameObject.active; } set { mGameObject.active = value; } }
 
-		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return mGameObject.GetComponent<T>(); }
-		public T[] GetComponents<T>() where T : Component { return mGameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return mGameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return mGameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
 		public void SendMessageUpwards(string methodName) { mGameObject.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value) { mGameObject.SendMessageUpwards(methodName, value); }
 
 		public Animation animation { get { return mGameObject.animation; } }
 		public Renderer renderer { get { return mGameObject.renderer; } }
@@ -224,7 +216,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool mAwoken, mStarted;
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
@@ -296,8 +287,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 }

@@ -94,7 +94,6 @@ namespace UnityEngine
 
 		internal static void Reset() { sPath = null; sValues.Clear(); }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue)
 		{
 			string aValue;
@@ -102,7 +101,6 @@ namespace UnityEngine
 			return sValues.TryGetValue(key, out aValue) && int.TryParse(aValue, out aResult) ? aResult : defaultValue;
 		}
 		public static void SetInt(string key, int value) { sValues[key] = value.ToString(); }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue)
 		{
 			string aValue;
@@ -149,7 +147,6 @@ namespace UnityEngine
 	public class MissingReferenceException : Exception
 	{
 		public MissingReferenceException() { }
-		public MissingReferenceException(string message) : base(message) { }
 	}
 
 	/// <summary>Immediate-mode buttons: a button is pressed in the frame a press ends inside it (y from the top).</summary>
