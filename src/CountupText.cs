@@ -13,13 +13,6 @@ public class CountupText : MonoBehaviour
 	int mDeltaSpan;
 	bool mUpdate = false;
 
-	void Awake()
-	{
-		if (textLabel == null) {
-			textLabel = GetComponent<exSpriteFont>();
-		}
-	}
-
 	public void SetText(int iFrom, int iTo)
 	{
 		mValue = iFrom;
