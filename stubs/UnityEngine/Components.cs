@@ -210,31 +210,28 @@ namespace UnityEngine
 		public float length;
 		public WrapMode wrapMode;
 		[SerializeField] List<AnimationEvent> mEvents = new List<AnimationEvent>();
-		List<string> mCurvePaths = new List<string>();
-		List<char> mCurveAxes = new List<char>();
-		List<AnimationCurve> mCurves = new List<AnimationCurve>();
+		class Binding { public string Path; public char Axis; public AnimationCurve Curve; }
+		List<Binding> mBindings = new List<Binding>();
 		public void AddEvent(AnimationEvent evt) { mEvents.Add(evt); }
 		internal List<AnimationEvent> Events { get { return mEvents; } }
 
 		/// <summary>Animates a Transform's "localPosition.x", ".y" or ".z" of the object at relativePath ("" for the animated object itself).</summary>
 		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
 		{
-			mCurvePaths.Add(relativePath);
-			mCurveAxes.Add(propertyName[propertyName.Length - 1]);
-			mCurves.Add(curve);
+			mBindings.Add(new Binding { Path = relativePath, Axis = propertyName[propertyName.Length - 1], Curve = curve });
 		}
 
 		/// <summary>Puts the curves' values at time onto the objects they animate.</summary>
 		internal void Sample(GameObject target, float time)
 		{
-			for (int i = 0; i < mCurves.Count; i++)
+			foreach (Binding aBinding in mBindings)
 			{
-				Transform aTransform = mCurvePaths[i] == "" ? target.transform : target.transform.Find(mCurvePaths[i]);
+				Transform aTransform = aBinding.Path == "" ? target.transform : target.transform.Find(aBinding.Path);
 				if (aTransform == null) continue;
 				Vector3 aPosition = aTransform.localPosition;
-				float aValue = mCurves[i].Evaluate(time);
-				if (mCurveAxes[i] == 'x') aPosition.x = aValue;
-				else if (mCurveAxes[i] == 'y') aPosition.y = aValue;
+				float aValue = aBinding.Curve.Evaluate(time);
+				if (aBinding.Axis == 'x') aPosition.x = aValue;
+				else if (aBinding.Axis == 'y') aPosition.y = aValue;
 				else aPosition.z = aValue;
 				aTransform.localPosition = aPosition;
 			}

@@ -26,6 +26,7 @@ namespace UnityEngine
 	public static class Engine
 	{
 		class Timer { public MonoBehaviour Owner; public string Method; public float Time; }
+
 		static List<GameObject> sObjects = new List<GameObject>();
 		static List<Component> sComponents = new List<Component>();
 		static List<Coroutine> sCoroutines = new List<Coroutine>();
@@ -308,11 +309,10 @@ namespace UnityEngine
 
 		static void RunDestroys()
 		{
-			foreach (Object aTarget in sDestroys.ToArray())
-			{
-				sDestroys.Remove(aTarget);
+			Object[] aTargets = sDestroys.ToArray();
+			sDestroys.Clear();
+			foreach (Object aTarget in aTargets)
 				if (aTarget) DestroyNow(aTarget);
-			}
 		}
 
 		internal static void DestroyNow(Object target)
