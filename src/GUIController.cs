@@ -48,6 +48,8 @@ public class GUIController : MonoBehaviour {
 		}
 		
 		if(touchState == TouchPhase.Ended || touchState == TouchPhase.Began) {
+			// A new press forgets the object of the last one.
+			if(touchState == TouchPhase.Began) mTouchStartObject = null;
 			RaycastHit hit;
 			Ray ray = Camera.mainCamera.ScreenPointToRay(touchPosition);
 			if(Physics.Raycast(ray, out hit, float.MaxValue, GUILayerMask)) {	
@@ -81,8 +83,8 @@ public class GUIController : MonoBehaviour {
 			}
 			
 			// With no input the start position resets, so the first move after a press begins from
-			// the Began position.
-			if(touchState == TouchPhase.Stationary) {
+			// the Began position. A touch held still moves by zero.
+			if(touchState == TouchPhase.Stationary && Input.touchCount != 1) {
 				mTouchStartPosition = Vector2.zero;
 			} else if(touchState == TouchPhase.Began) {
 				mTouchStartPosition = touchPosition;
@@ -103,8 +105,12 @@ public class GUIController : MonoBehaviour {
 				mTouchPositionList.Clear();
 			} else {
 				float offsetDistance = 30f;
-				// Dragging more than 30 pixels in one frame cancels the pending button press.
+				// Dragging more than 30 pixels in one frame cancels the pending button press and
+				// restores its grey.
 				if((mTouchStartPosition - touchPosition).magnitude > offsetDistance) {
+					if(mTouchStartObject != null && mTouchStartObject.gameObject.tag == "Button"){
+						mTouchStartObject.renderer.material.SetColor("_Color",new Color(0.5f,0.5f,0.5f,1.0f));
+					}
 					mTouchStartObject = null;
 				}
 				Vector2 delta = mTouchStartPosition - touchPosition;
@@ -118,8 +124,8 @@ public class GUIController : MonoBehaviour {
 			}
 		}
 		
-		// GetKey fires on every frame the key is held.
-		if(Input.GetKey(KeyCode.Escape)) {
+		// GetKeyDown fires once a press, however long the key is held.
+		if(Input.GetKeyDown(KeyCode.Escape)) {
 			OnEscape();
 		}
 	}

@@ -232,6 +232,10 @@ public class JobTests : Play
 		Assert.False(Scene.Music.isPlaying);
 		Assert.Equal("SWOff", Find("ButtonBGM").GetComponent<exSpriteAnimation>().CurrentClip);
 		Assert.Equal(1, Handheld.VibrateCount);
+		// A press that begins off the switches and ends on one does not work it.
+		Vector3 vibe = Camera.main.WorldToScreenPoint(Find("ButtonVibe").transform.position);
+		Do(FormattableString.Invariant($"drag 10 10 {vibe.x} {vibe.y}"));
+		Assert.True(Player.SettingVibe);
 		Do("key", "wait 1");
 		Start();
 		Do("wait 1");
@@ -356,6 +360,12 @@ public class JobTests : Play
 	public void Job19_DebugPanelAddsWaruAndExpSetsStagesAndLoses()
 	{
 		Island();
+		DebugPanel();
+		// Held down, the back key shuts the panel once.
+		Input.SetKey(KeyCode.Escape, true);
+		Do("wait 1");
+		Input.SetKey(KeyCode.Escape, false);
+		Assert.Equal(GUIPanel.GUIPanelState.STAY_HIDE, Find("GUIDebugPanel").GetComponent<GUIDebugPanel>().mPanelState);
 		DebugPanel("AddWaru1000", "AddExp100", "SetStage44");
 		Do("wait 1");
 		Assert.Equal("Waru:1000", Text("GUIDebugPanel/Waru"));

@@ -30,14 +30,14 @@ namespace UnityEngine
 	{
 		static bool sHeld, sWasHeld, sNextHeld;
 		static Vector2 sPosition;
-		static HashSet<KeyCode> sKeys = new HashSet<KeyCode>();
+		static HashSet<KeyCode> sKeys = new HashSet<KeyCode>(), sFrameKeys = new HashSet<KeyCode>(), sWasKeys = new HashSet<KeyCode>();
 
 		/// <summary>The host's mouse: the left button's state and position from the next frame on.</summary>
 		public static void SetMouse(bool held, Vector2 screenPos) { sNextHeld = held; sPosition = screenPos; }
 		public static void SetKey(KeyCode key, bool held) { if (held) sKeys.Add(key); else sKeys.Remove(key); }
 
-		internal static void BeginFrame() { sWasHeld = sHeld; sHeld = sNextHeld; }
-		internal static void Reset() { sHeld = sWasHeld = sNextHeld = false; sPosition = Vector2.zero; sKeys.Clear(); }
+		internal static void BeginFrame() { sWasHeld = sHeld; sHeld = sNextHeld; sWasKeys = sFrameKeys; sFrameKeys = new HashSet<KeyCode>(sKeys); }
+		internal static void Reset() { sHeld = sWasHeld = sNextHeld = false; sPosition = Vector2.zero; sKeys.Clear(); sFrameKeys.Clear(); sWasKeys.Clear(); }
 
 		public static int touchCount { get { return 0; } }
 		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException("index"); }
@@ -45,7 +45,7 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && sHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && sHeld && !sWasHeld; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !sHeld && sWasHeld; }
-		public static bool GetKey(KeyCode key) { return sKeys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return sFrameKeys.Contains(key) && !sWasKeys.Contains(key); }
 	}
 
 	public static class Screen
