@@ -311,7 +311,10 @@ public class PuzzleItem : MonoBehaviour
             tr.enabled = true;
             if (iChainCount >= 2)
             {
-                EffectParticle.active = true;
+                if (EffectParticle != null)
+                {
+                    EffectParticle.active = true;
+                }
                 SoundController.PlaySE(SEClips.EMIT3);
             }
             else

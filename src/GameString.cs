@@ -29,7 +29,7 @@ public class GameString : MonoBehaviour {
 	}
 	
 	public static string GetString(string iID){
-		return (string)sStringMap[iID];
+		return sStringMap == null ? null : (string)sStringMap[iID];
 	}
 	
 	// Use this for initialization

@@ -443,6 +443,11 @@ public class PlayerController : MonoBehaviour {
         int Cnt = 0;
         foreach (int Exp in mLevelController.ExpList)
         {
+            // At level 0 no threshold has been passed, so nothing is subtracted.
+            if (Level == 0)
+            {
+                break;
+            }
             ExpSum += Exp;
             if (Cnt == Level - 1)
             {
@@ -470,6 +475,11 @@ public class PlayerController : MonoBehaviour {
         int Cnt = 0;
         foreach (int Exp in mLevelController.ExpList)
         {
+            // At level 0 no threshold has been passed, so nothing is subtracted.
+            if (Level == 0)
+            {
+                break;
+            }
             ExpSum += Exp;
             if (Cnt == Level - 1)
             {

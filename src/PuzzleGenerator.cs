@@ -348,7 +348,7 @@ public class PuzzleGenerator : MonoBehaviour
             {
                 foreach (WallController wallItem in PlayerController.sInstance.WallGenerator.WallControllerList)
                 {
-                    if (wallItem.transform.position.x - aInputPosition.x < distance)
+                    if (Mathf.Abs(wallItem.transform.position.x - aInputPosition.x) < distance)
                     {
                         distance = Mathf.Abs(wallItem.transform.position.x - aInputPosition.x);
                         mPotionWall = wallItem;
@@ -1703,7 +1703,7 @@ public class PuzzleGenerator : MonoBehaviour
         {
             if (aPuzzleItem != null)
             {
-                Destroy(aPuzzleItem);
+                Destroy(aPuzzleItem.gameObject);
             }
         }
     }

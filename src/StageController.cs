@@ -77,7 +77,7 @@ public class StageController : MonoBehaviour
 				CreateEnemy( Tutorial );
 			}
 		}else {
-			if ( mGenerator.EnemyList.Count == 0) {
+			if ( mGenerator.EnemyList.Count == 0 && HasNextWave ) {
 				CreateEnemy( stageList[this.Stage] );
 			}
 			if ( HasNextWave ) {

@@ -57,12 +57,12 @@ public class WallGenerator : MonoBehaviour
     {
         foreach(WallController wall in WallControllerList)
         {
-            // Replaces any existing wall in this column. The old entry stays in the list unless
-            // its OnDestroy event removes it.
+            // Replaces any existing wall in this column, and takes the old entry out of the list.
             if(wall.Column == position)
             {
                 if(wall != null)
                     Destroy(wall.gameObject);
+                WallControllerList.Remove(wall);
                 break;
             }
         }
