@@ -289,6 +289,7 @@ public class GUIFace : GUIPanel
             PlayerController.sInstance.ItemCount[1]--;
             if(!GameManager.sInstance.ShowPotion)
             {
+                Destroy(PlayerController.sInstance.PuzzleGenerator.MessageBox);
                 PlayerController.sInstance.PuzzleGenerator.MessageBox = (GameObject)Instantiate(Resources.Load("StepMessage"));
                 PlayerController.sInstance.PuzzleGenerator.MessageBox.GetComponentInChildren<exSpriteFont>().text = GameString.GetString("ITEM_USE_002");
             }

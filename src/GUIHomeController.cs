@@ -132,6 +132,7 @@ public class GUIHomeController : GUIController
 		IslandPanel.Hide ();
 		StageSelectPanel.Hide ();
 		BasePanel.Hide();
+		mBasePanelVisibled = false;
 		BasePanel.gameObject.SetActiveRecursively(false);
 		WallGenerator.sInstance.ResetWall ();
 		

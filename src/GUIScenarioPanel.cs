@@ -117,7 +117,7 @@ public class GUIScenarioPanel : GUIPanel {
 		
 		// Moves a fixed fraction of the remaining distance each frame, easing the marker toward
 		// its target.
-		PlayerButton.transform.localPosition = Vector3.Slerp(PlayerButton.transform.localPosition, mTargetPosition, Time.deltaTime*10);
+		PlayerButton.transform.localPosition = Vector3.Lerp(PlayerButton.transform.localPosition, mTargetPosition, Time.deltaTime*10);
 		
 	}
 

@@ -94,7 +94,7 @@ public class GUITutorialPanel : GUIController {
 		
 		hand.transform.GetChild(0).animation.Play("AnimateArrowClick");
 		hand.transform.position = new Vector3(60, 200, 0);
-		hand.transform.localRotation = new Quaternion(0, 0, 45, 360);
+		hand.transform.localRotation = Quaternion.AngleAxis(45, Vector3.forward);
 		
 		gUIBasePanel.TutorialMessage.GetComponentInChildren<exSpriteFont>().text = GameString.GetString ("TUTO_19");
 	}

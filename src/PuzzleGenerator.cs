@@ -488,7 +488,7 @@ public class PuzzleGenerator : MonoBehaviour
             {
                 // Only must be set before Reset so that every rebuilt tile uses this one prefab.
                 // It is restored right after so that later refills are random again.
-                Only = UnityEngine.Random.Range(0, PuzzleObjectPrefabs.Length);
+                Only = UnityEngine.Random.Range(0, mMaxRandomIndex);
                 // Squares are matched after rows for this rebuild, so on a single-colour board the
                 // row groups are overwritten by squares.
                 mHorizontalFrist = true;
@@ -1031,7 +1031,7 @@ public class PuzzleGenerator : MonoBehaviour
                             if (findNotNull != int.MinValue)
                             {
                                 // Roulette passes emit without counting toward the combo.
-                                if (EmitContinuous(findNotNull, true && mRouletteCount == 0))
+                                if (EmitContinuous(findNotNull, true))
                                 {
                                     isCombo = true;
                                     // 서로 연동되서 터진 블럭
@@ -1057,7 +1057,7 @@ public class PuzzleGenerator : MonoBehaviour
                         }
                         else
                         {
-                            if (EmitContinuous(i, true && mRouletteCount == 0))
+                            if (EmitContinuous(i, true))
                             {
                                 // 서로 연동되서 터진 블럭
                                 if (IsTutorial)
@@ -1191,6 +1191,7 @@ public class PuzzleGenerator : MonoBehaviour
         // 두번째 2 3 6 7 터치
         else if (mStep == 1)
         {
+            Destroy(SprinteBorder);
             SprinteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
             SprinteBorder.GetComponent<exSpriteBorder>().width = 165;
             SprinteBorder.GetComponent<exSpriteBorder>().height = 98;
@@ -1224,6 +1225,7 @@ public class PuzzleGenerator : MonoBehaviour
             // 다섯번째 22 23 터치
         else if (mStep == 4)
         {
+            Destroy(SprinteBorder);
             SprinteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
             SprinteBorder.GetComponent<exSpriteBorder>().width = 165;
             SprinteBorder.GetComponent<exSpriteBorder>().height = 98;
@@ -1316,6 +1318,7 @@ public class PuzzleGenerator : MonoBehaviour
         MessageBox.GetComponentInChildren<exSpriteFont>().text = GameString.GetString("TUTO_006");
         GUITutorialPanel.sInstance.Steps[6].transform.Find("SpriteArea").gameObject.SetActiveRecursively(false);
 
+        Destroy(SprinteBorder);
         SprinteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
         SprinteBorder.GetComponent<exSpriteBorder>().width = 165;
         SprinteBorder.GetComponent<exSpriteBorder>().height = 98;

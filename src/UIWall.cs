@@ -22,6 +22,7 @@ public class UIWall : MonoBehaviour
 
 	public void SetLevel( int iLevel )
 	{
+		Level = iLevel;
 		int animNumber = iLevel + 1;
 		// Animation names are 1-based: level 0 plays "UIWall_001". A value of 9 or more makes a
 		// longer name.
