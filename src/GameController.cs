@@ -98,12 +98,12 @@ public class PuzzleItem : MonoBehaviour
     /// </summary>
     public List<EnemyController> Colliders = new List<EnemyController>();
 
-    public Vector3 OringinPosition = Vector3.zero;
+    public Vector3 OriginPosition = Vector3.zero;
     public Vector3 TargetPosition = Vector3.zero;
 
-    public Vector3 OringinOffset = Vector3.zero;
+    public Vector3 OriginOffset = Vector3.zero;
 
-    public PuzzleItem MoveingPair;
+    public PuzzleItem MovingPair;
 
     private int mOldX;
     private int mOldY;
@@ -357,32 +357,32 @@ public class PuzzleItem : MonoBehaviour
 
             // The list is rebuilt every frame, so an enemy is damaged each frame the bullet
             // overlaps it; OnDamage decides what repeated hits do.
-            List<EnemyController> collidedEnemys = new List<EnemyController>();
+            List<EnemyController> collidedEnemies = new List<EnemyController>();
 
             EnemyController found = null;
 
             Transform emitPoint = PlayerController.sInstance.EnemyGenerator.EmitPoints[X].transform;
 
-            found = FindClosestEnemy(emitPoint, collidedEnemys);
+            found = FindClosestEnemy(emitPoint, collidedEnemies);
 
             if (found != null)
             {
                 // An enemy counts as hit only once the bullet has reached or passed its y
                 // position.
                 if (found.transform.position.y <= transform.position.y)
-                    collidedEnemys.Add(found);
+                    collidedEnemies.Add(found);
             }
 
             // Masters hit up to two enemies in their own column and two more in the next column,
             // when that column exists.
             if (IsMaster)
             {
-                found = FindClosestEnemy(emitPoint, collidedEnemys);
+                found = FindClosestEnemy(emitPoint, collidedEnemies);
 
                 if (found != null)
                 {
                     if (found.transform.position.y <= transform.position.y)
-                        collidedEnemys.Add(found);
+                        collidedEnemies.Add(found);
                 }
             }
 
@@ -392,24 +392,24 @@ public class PuzzleItem : MonoBehaviour
 
                 Transform emitPoint2 = PlayerController.sInstance.EnemyGenerator.EmitPoints[X + 1].transform;
 
-                found2 = FindClosestEnemy(emitPoint2, collidedEnemys);
+                found2 = FindClosestEnemy(emitPoint2, collidedEnemies);
 
                 if (found2 != null)
                 {
                     if (found2.transform.position.y <= transform.position.y)
-                        collidedEnemys.Add(found2);
+                        collidedEnemies.Add(found2);
                 }
 
-                found2 = FindClosestEnemy(emitPoint2, collidedEnemys);
+                found2 = FindClosestEnemy(emitPoint2, collidedEnemies);
 
                 if (found2 != null)
                 {
                     if (found2.transform.position.y <= transform.position.y)
-                        collidedEnemys.Add(found2);
+                        collidedEnemies.Add(found2);
                 }
             }
 
-            foreach (EnemyController enemy in collidedEnemys)
+            foreach (EnemyController enemy in collidedEnemies)
             {
                 enemy.OnDamage(gameObject);
             }
@@ -512,7 +512,7 @@ public class PuzzleItem : MonoBehaviour
         return closest;
     }
 
-    public void SaveInfomation()
+    public void SaveInformation()
     {
         mOldX = X;
         mOldY = Y;
@@ -617,7 +617,7 @@ public class PuzzleItem : MonoBehaviour
         else if(PuzzleType == PuzzleItemType.Thunder && IsMaster)
         {
             List<EnemyController> damagedEnemy = new List<EnemyController>();
-            int index = 0;
+            int hitCount = 0;
             foreach (EnemyController enemy in PlayerController.sInstance.EnemyGenerator.EnemyList)
             {
                 foreach (EnemyController collider in Colliders)
@@ -630,7 +630,7 @@ public class PuzzleItem : MonoBehaviour
                         {
                             if (enemy.transform.position.y <= collider.transform.position.y + PlayerController.sInstance.EnemyGenerator.EnemySize.y * 2 + 10)
                             {
-                                if (enemy.transform.position.y >= collider.transform.position.y && index < 2)
+                                if (enemy.transform.position.y >= collider.transform.position.y && hitCount < 2)
                                 {
                                     if(!Colliders.Contains(enemy) && !damagedEnemy.Contains(enemy))
                                     {
@@ -641,7 +641,7 @@ public class PuzzleItem : MonoBehaviour
                                             enemy.CanCollide = false;
                                         }
                                         damagedEnemy.Add(enemy);
-                                        ++index;
+                                        ++hitCount;
                                     }
                                 }
                             }

@@ -93,7 +93,7 @@ public class PuzzleGenerator : MonoBehaviour
     /// The tile currently being dragged, or null. It is also reset to null after a tap-to-emit and
     /// after a colour clear.
     /// </summary>
-    private PuzzleItem mTouchObjects = null;
+    private PuzzleItem mTouchObject = null;
     /// <summary>
     /// Every tile created through GetRandomTile or GetRandomTileWithIndex, including ones already
     /// destroyed. SetEmpty walks this list.
@@ -113,7 +113,7 @@ public class PuzzleGenerator : MonoBehaviour
     /// When true, 2x2 squares are detected after the row pass instead of before it. The later pass
     /// overwrites GroupCode on shared tiles, so this flag decides which shape wins a tile.
     /// </summary>
-    private bool mHorizontalFrist;
+    private bool mHorizontalFirst;
     /// <summary>
     /// Sum of all weights in use. GetRandomTile draws in [0, mRandomRangeTotal).
     /// </summary>
@@ -154,7 +154,7 @@ public class PuzzleGenerator : MonoBehaviour
     /// pass stops after its first emit and no combo is counted.
     /// </summary>
     private int mRouletteCount;
-    private GameObject SprinteBorder;
+    private GameObject SpriteBorder;
     public GameObject MessageBox;
     public GameObject ShowPotionArrow;
     /// <summary>
@@ -491,10 +491,10 @@ public class PuzzleGenerator : MonoBehaviour
                 Only = UnityEngine.Random.Range(0, mMaxRandomIndex);
                 // Squares are matched after rows for this rebuild, so on a single-colour board the
                 // row groups are overwritten by squares.
-                mHorizontalFrist = true;
+                mHorizontalFirst = true;
                 Reset();
                 Only = int.MinValue;
-                mHorizontalFrist = false;
+                mHorizontalFirst = false;
 
                 UseItem = ItemType.NONE;
                 mPlayChangeColor = false;
@@ -539,7 +539,7 @@ public class PuzzleGenerator : MonoBehaviour
                 this.TopToBlocks(random);
                 this.DetectContinuous();
                 mEmitTime = Time.time;
-                mTouchObjects = null;
+                mTouchObject = null;
 
                 UseItem = ItemType.NONE;
                 mPlayChangeColor = false;
@@ -626,7 +626,7 @@ public class PuzzleGenerator : MonoBehaviour
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit))
             {
-                if (this.mTouchObjects == null)
+                if (this.mTouchObject == null)
                 {
                     PuzzleItem touchItem = hit.collider.gameObject.GetComponent<PuzzleItem>();
                     if (touchItem != null)
@@ -663,15 +663,15 @@ public class PuzzleGenerator : MonoBehaviour
                             // is filled in the same frame.
                             this.TopToBlocks();
                             this.DetectContinuous();
-                            mTouchObjects = null;
+                            mTouchObject = null;
                         }
                         else if (touchItem.State == PuzzleItem.PuzzleItemState.STAY)
                         {
-                            mTouchObjects = touchItem;
-                            mTouchObjects.OringinPosition = touchItem.transform.position;
+                            mTouchObject = touchItem;
+                            mTouchObject.OriginPosition = touchItem.transform.position;
                             // The gap between the tile centre and the touch point. It keeps the
                             // tile from jumping under the finger when the drag starts.
-                            mTouchObjects.OringinOffset = mTouchObjects.OringinPosition - mMainCamera.ScreenToWorldPoint(new Vector3(inputPosition.x, inputPosition.y, 0));
+                            mTouchObject.OriginOffset = mTouchObject.OriginPosition - mMainCamera.ScreenToWorldPoint(new Vector3(inputPosition.x, inputPosition.y, 0));
                         }
                     }
                 }
@@ -681,14 +681,14 @@ public class PuzzleGenerator : MonoBehaviour
         {
             if (mMousePressed || mTouchPressed)
             {
-                if (mTouchObjects != null)
+                if (mTouchObject != null)
                 {
-                    mTouchObjects.Dragging = true;
+                    mTouchObject.Dragging = true;
                     // The resting cell position, pushed 35 units along z toward the camera. Only
                     // its x and y are used for the bounds and snapping below.
-                    Vector3 gridPosition = mTouchObjects.OringinPosition + Vector3.back * 35;
-                    Vector3 itemScreenPosition = mMainCamera.WorldToScreenPoint(mTouchObjects.transform.position);
-                    Vector3 offset = mTouchObjects.transform.position - mMainCamera.ScreenToWorldPoint(new Vector3(inputPosition.x, inputPosition.y, itemScreenPosition.z)) - mTouchObjects.OringinOffset;
+                    Vector3 gridPosition = mTouchObject.OriginPosition + Vector3.back * 35;
+                    Vector3 itemScreenPosition = mMainCamera.WorldToScreenPoint(mTouchObject.transform.position);
+                    Vector3 offset = mTouchObject.transform.position - mMainCamera.ScreenToWorldPoint(new Vector3(inputPosition.x, inputPosition.y, itemScreenPosition.z)) - mTouchObject.OriginOffset;
 
                     PuzzleDirection aTargetGridOffset = PuzzleDirection.NONE;
                     // The drag follows whichever axis moved more since the press. When the border
@@ -697,7 +697,7 @@ public class PuzzleGenerator : MonoBehaviour
                     {
                         if (inputPosition.x < mInputPosition[0].x)
                         {
-                            if (gridPosition.x > this.mBorderLeft && CheckSiblingMovable(mTouchObjects, PuzzleDirection.LEFT))
+                            if (gridPosition.x > this.mBorderLeft && CheckSiblingMovable(mTouchObject, PuzzleDirection.LEFT))
                             {
                                 aTargetGridOffset = PuzzleDirection.LEFT;
                             }
@@ -708,7 +708,7 @@ public class PuzzleGenerator : MonoBehaviour
                         }
                         else if (inputPosition.x > mInputPosition[0].x)
                         {
-                            if (gridPosition.x < this.mBorderRight && CheckSiblingMovable(mTouchObjects, PuzzleDirection.RIGHT))
+                            if (gridPosition.x < this.mBorderRight && CheckSiblingMovable(mTouchObject, PuzzleDirection.RIGHT))
                             {
                                 aTargetGridOffset = PuzzleDirection.RIGHT;
                             }
@@ -720,7 +720,7 @@ public class PuzzleGenerator : MonoBehaviour
                     }
                     else if (inputPosition.y < mInputPosition[0].y)
                     {
-                        if (gridPosition.y > this.mBorderBottom && CheckSiblingMovable(mTouchObjects, PuzzleDirection.DOWN))
+                        if (gridPosition.y > this.mBorderBottom && CheckSiblingMovable(mTouchObject, PuzzleDirection.DOWN))
                         {
                             aTargetGridOffset = PuzzleDirection.DOWN;
                         }
@@ -731,7 +731,7 @@ public class PuzzleGenerator : MonoBehaviour
                     }
                     else if (inputPosition.y > mInputPosition[0].y)
                     {
-                        if (gridPosition.y < this.mBorderUp && CheckSiblingMovable(mTouchObjects, PuzzleDirection.UP))
+                        if (gridPosition.y < this.mBorderUp && CheckSiblingMovable(mTouchObject, PuzzleDirection.UP))
                         {
                             aTargetGridOffset = PuzzleDirection.UP;
                         }
@@ -743,47 +743,47 @@ public class PuzzleGenerator : MonoBehaviour
 
                     if (aTargetGridOffset == PuzzleDirection.LEFT || aTargetGridOffset == PuzzleDirection.RIGHT)
                     {
-                        Vector3 aCurrentPosition = new Vector3(mTouchObjects.transform.position.x - offset.x, gridPosition.y, gridPosition.z);
+                        Vector3 aCurrentPosition = new Vector3(mTouchObject.transform.position.x - offset.x, gridPosition.y, gridPosition.z);
 
                         // Inside one cell of its home, the tile follows the finger. Past that, it
                         // snaps to the neighbour cell or back home.
                         if (aCurrentPosition.x <= gridPosition.x + this.GridSize && aCurrentPosition.x >= gridPosition.x - this.GridSize)
                         {
-                            if (aTargetGridOffset == PuzzleDirection.LEFT && gridPosition.x > (mBorderLeft + mGridSizeHalf) && CheckSiblingMovable(mTouchObjects, PuzzleDirection.LEFT))
+                            if (aTargetGridOffset == PuzzleDirection.LEFT && gridPosition.x > (mBorderLeft + mGridSizeHalf) && CheckSiblingMovable(mTouchObject, PuzzleDirection.LEFT))
                             {
-                                mTouchObjects.transform.position = aCurrentPosition;
+                                mTouchObject.transform.position = aCurrentPosition;
                             }
-                            else if (aTargetGridOffset == PuzzleDirection.RIGHT && gridPosition.x < (mBorderRight - mGridSizeHalf) && CheckSiblingMovable(mTouchObjects, PuzzleDirection.RIGHT))
+                            else if (aTargetGridOffset == PuzzleDirection.RIGHT && gridPosition.x < (mBorderRight - mGridSizeHalf) && CheckSiblingMovable(mTouchObject, PuzzleDirection.RIGHT))
                             {
-                                mTouchObjects.transform.position = aCurrentPosition;
+                                mTouchObject.transform.position = aCurrentPosition;
                             }
                             else
                             {
-                                mTouchObjects.transform.position = gridPosition;
+                                mTouchObject.transform.position = gridPosition;
                             }
                         }
                         else
                         {
                             if (aCurrentPosition.x > gridPosition.x + this.GridSize)
                             {
-                                if (gridPosition.x < (mBorderRight - mGridSizeHalf) && CheckSiblingMovable(mTouchObjects, PuzzleDirection.RIGHT))
+                                if (gridPosition.x < (mBorderRight - mGridSizeHalf) && CheckSiblingMovable(mTouchObject, PuzzleDirection.RIGHT))
                                 {
-                                    mTouchObjects.transform.position = gridPosition + Vector3.right * this.GridSize;
+                                    mTouchObject.transform.position = gridPosition + Vector3.right * this.GridSize;
                                 }
                                 else
                                 {
-                                    mTouchObjects.transform.position = gridPosition;
+                                    mTouchObject.transform.position = gridPosition;
                                 }
                             }
                             if (aCurrentPosition.x < gridPosition.x - this.GridSize)
                             {
-                                if (gridPosition.x > (mBorderLeft + mGridSizeHalf) && CheckSiblingMovable(mTouchObjects, PuzzleDirection.LEFT))
+                                if (gridPosition.x > (mBorderLeft + mGridSizeHalf) && CheckSiblingMovable(mTouchObject, PuzzleDirection.LEFT))
                                 {
-                                    mTouchObjects.transform.position = gridPosition + Vector3.left * this.GridSize;
+                                    mTouchObject.transform.position = gridPosition + Vector3.left * this.GridSize;
                                 }
                                 else
                                 {
-                                    mTouchObjects.transform.position = gridPosition;
+                                    mTouchObject.transform.position = gridPosition;
                                 }
                             }
                         }
@@ -791,45 +791,45 @@ public class PuzzleGenerator : MonoBehaviour
 
                     if (aTargetGridOffset == PuzzleDirection.UP || aTargetGridOffset == PuzzleDirection.DOWN)
                     {
-                        Vector3 aCurrentPosition = new Vector3(gridPosition.x, mTouchObjects.transform.position.y - offset.y, gridPosition.z);
+                        Vector3 aCurrentPosition = new Vector3(gridPosition.x, mTouchObject.transform.position.y - offset.y, gridPosition.z);
 
                         if (aCurrentPosition.y <= gridPosition.y + this.GridSize && aCurrentPosition.y >= gridPosition.y - this.GridSize)
                         {
-                            if (aTargetGridOffset == PuzzleDirection.UP && gridPosition.y < (mBorderUp - mGridSizeHalf) && CheckSiblingMovable(mTouchObjects, PuzzleDirection.UP))
+                            if (aTargetGridOffset == PuzzleDirection.UP && gridPosition.y < (mBorderUp - mGridSizeHalf) && CheckSiblingMovable(mTouchObject, PuzzleDirection.UP))
                             {
-                                mTouchObjects.transform.position = aCurrentPosition;
+                                mTouchObject.transform.position = aCurrentPosition;
                             }
-                            else if (aTargetGridOffset == PuzzleDirection.DOWN && gridPosition.y > (mBorderBottom + mGridSizeHalf) && CheckSiblingMovable(mTouchObjects, PuzzleDirection.DOWN))
+                            else if (aTargetGridOffset == PuzzleDirection.DOWN && gridPosition.y > (mBorderBottom + mGridSizeHalf) && CheckSiblingMovable(mTouchObject, PuzzleDirection.DOWN))
                             {
-                                mTouchObjects.transform.position = aCurrentPosition;
+                                mTouchObject.transform.position = aCurrentPosition;
                             }
                             else
                             {
-                                mTouchObjects.transform.position = gridPosition;
+                                mTouchObject.transform.position = gridPosition;
                             }
                         }
                         else
                         {
                             if (aCurrentPosition.y > gridPosition.y + this.GridSize)
                             {
-                                if (gridPosition.y < (mBorderUp - mGridSizeHalf) && CheckSiblingMovable(mTouchObjects, PuzzleDirection.UP))
+                                if (gridPosition.y < (mBorderUp - mGridSizeHalf) && CheckSiblingMovable(mTouchObject, PuzzleDirection.UP))
                                 {
-                                    mTouchObjects.transform.position = gridPosition + Vector3.up * this.GridSize;
+                                    mTouchObject.transform.position = gridPosition + Vector3.up * this.GridSize;
                                 }
                                 else
                                 {
-                                    mTouchObjects.transform.position = gridPosition;
+                                    mTouchObject.transform.position = gridPosition;
                                 }
                             }
                             if (aCurrentPosition.y < gridPosition.y - this.GridSize)
                             {
-                                if (gridPosition.y > (mBorderBottom + mGridSizeHalf) && CheckSiblingMovable(mTouchObjects, PuzzleDirection.DOWN))
+                                if (gridPosition.y > (mBorderBottom + mGridSizeHalf) && CheckSiblingMovable(mTouchObject, PuzzleDirection.DOWN))
                                 {
-                                    mTouchObjects.transform.position = gridPosition + Vector3.down * this.GridSize;
+                                    mTouchObject.transform.position = gridPosition + Vector3.down * this.GridSize;
                                 }
                                 else
                                 {
-                                    mTouchObjects.transform.position = gridPosition;
+                                    mTouchObject.transform.position = gridPosition;
                                 }
                             }
                         }
@@ -840,52 +840,52 @@ public class PuzzleGenerator : MonoBehaviour
                     float aSwapMoveThreshold = 15.0f;
                     bool isOrigin = true;
 
-                    if (mTouchObjects.transform.position.x > gridPosition.x + aSwapMoveThreshold)
+                    if (mTouchObject.transform.position.x > gridPosition.x + aSwapMoveThreshold)
                     {
                         // Index ±1 and ±7 are checked without testing the row boundary.
                         // MoveSibling and ResetSibling only check the array bounds.
-                        MoveSibling(mTouchObjects.PuzzleIndex + 1);
+                        MoveSibling(mTouchObject.PuzzleIndex + 1);
                         isOrigin = false;
                     }
                     else
                     {
-                        ResetSibling(mTouchObjects.PuzzleIndex + 1);
+                        ResetSibling(mTouchObject.PuzzleIndex + 1);
                     }
 
-                    if (mTouchObjects.transform.position.x < gridPosition.x - aSwapMoveThreshold)
+                    if (mTouchObject.transform.position.x < gridPosition.x - aSwapMoveThreshold)
                     {
-                        MoveSibling(mTouchObjects.PuzzleIndex - 1);
+                        MoveSibling(mTouchObject.PuzzleIndex - 1);
                         isOrigin = false;
                     }
                     else
                     {
-                        ResetSibling(mTouchObjects.PuzzleIndex - 1);
+                        ResetSibling(mTouchObject.PuzzleIndex - 1);
                     }
 
-                    if (mTouchObjects.transform.position.y > gridPosition.y + aSwapMoveThreshold)
+                    if (mTouchObject.transform.position.y > gridPosition.y + aSwapMoveThreshold)
                     {
-                        MoveSibling(mTouchObjects.PuzzleIndex - 7);
+                        MoveSibling(mTouchObject.PuzzleIndex - 7);
                         isOrigin = false;
                     }
                     else
                     {
-                        ResetSibling(mTouchObjects.PuzzleIndex - 7);
+                        ResetSibling(mTouchObject.PuzzleIndex - 7);
                     }
 
-                    if (mTouchObjects.transform.position.y < gridPosition.y - aSwapMoveThreshold)
+                    if (mTouchObject.transform.position.y < gridPosition.y - aSwapMoveThreshold)
                     {
-                        MoveSibling(mTouchObjects.PuzzleIndex + 7);
+                        MoveSibling(mTouchObject.PuzzleIndex + 7);
                         isOrigin = false;
                     }
                     else
                     {
-                        ResetSibling(mTouchObjects.PuzzleIndex + 7);
+                        ResetSibling(mTouchObject.PuzzleIndex + 7);
                     }
 
                     // With no partner chosen, the shade eases back under the home cell.
                     if (isOrigin && mPuzzleItemShade != null)
                     {
-                        mPuzzleItemShade.transform.position = Vector3.Lerp(mPuzzleItemShade.transform.position, new Vector3(mTouchObjects.OringinPosition.x, mTouchObjects.OringinPosition.y, mTouchObjects.OringinPosition.z + 35), Time.deltaTime * 50.0f);
+                        mPuzzleItemShade.transform.position = Vector3.Lerp(mPuzzleItemShade.transform.position, new Vector3(mTouchObject.OriginPosition.x, mTouchObject.OriginPosition.y, mTouchObject.OriginPosition.z + 35), Time.deltaTime * 50.0f);
                     }
                 }
             }
@@ -901,9 +901,9 @@ public class PuzzleGenerator : MonoBehaviour
             {
                 // The swap is only attempted when a partner different from the dragged tile was
                 // chosen during the drag.
-                if (mTouchObjects != null && mTouchObjects.MoveingPair != null && mTouchObjects != mTouchObjects.MoveingPair)
+                if (mTouchObject != null && mTouchObject.MovingPair != null && mTouchObject != mTouchObject.MovingPair)
                 {
-                    if (this.ReplacePuzzleObject(mTouchObjects, mTouchObjects.MoveingPair))
+                    if (this.ReplacePuzzleObject(mTouchObject, mTouchObject.MovingPair))
                     {
                         if (OnReplaced != null)
                         {
@@ -917,12 +917,12 @@ public class PuzzleGenerator : MonoBehaviour
 
                         if (IsTutorial)
                         {
-                            if (mTouchObjects != null && TutorialHands.ContainsKey(mTouchObjects))
+                            if (mTouchObject != null && TutorialHands.ContainsKey(mTouchObject))
                             {
-                                Destroy(TutorialHands[mTouchObjects]);
-                                TutorialHands.Remove(mTouchObjects);
+                                Destroy(TutorialHands[mTouchObject]);
+                                TutorialHands.Remove(mTouchObject);
                             }
-                            Destroy(SprinteBorder);
+                            Destroy(SpriteBorder);
                             int index = 0;
                             if (mStep == 0)
                             {
@@ -977,18 +977,18 @@ public class PuzzleGenerator : MonoBehaviour
             }
             finally
             {
-                if (mTouchObjects != null)
+                if (mTouchObject != null)
                 {
-                    if (mTouchObjects.MoveingPair != null)
+                    if (mTouchObject.MovingPair != null)
                     {
-                        mTouchObjects.MoveingPair.Dragging = false;
-                        mTouchObjects.MoveingPair = null;
+                        mTouchObject.MovingPair.Dragging = false;
+                        mTouchObject.MovingPair = null;
                     }
-                    mTouchObjects.OringinPosition = Vector3.zero;
-                    mTouchObjects.OringinOffset = Vector3.zero;
-                    mTouchObjects.TargetPosition = Vector3.zero;
-                    mTouchObjects.Dragging = false;
-                    mTouchObjects = null;
+                    mTouchObject.OriginPosition = Vector3.zero;
+                    mTouchObject.OriginOffset = Vector3.zero;
+                    mTouchObject.TargetPosition = Vector3.zero;
+                    mTouchObject.Dragging = false;
+                    mTouchObject = null;
                 }
                 mTouchPressed = false;
             }
@@ -1182,8 +1182,8 @@ public class PuzzleGenerator : MonoBehaviour
         // 첫번째 튜토리얼 , 4번 2 3 터치
         if (mStep == 0)
         {
-            SprinteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
-            SprinteBorder.transform.position = PlaceObjects[2].transform.position + Vector3.down * 31 + Vector3.back * 50;
+            SpriteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
+            SpriteBorder.transform.position = PlaceObjects[2].transform.position + Vector3.down * 31 + Vector3.back * 50;
             MessageBox = (GameObject)GameObject.Instantiate(Resources.Load("StepMessage"));
             MessageBox.GetComponentInChildren<exSpriteFont>().text = GameString.GetString("TUTO_15");
         }
@@ -1191,11 +1191,11 @@ public class PuzzleGenerator : MonoBehaviour
         // 두번째 2 3 6 7 터치
         else if (mStep == 1)
         {
-            Destroy(SprinteBorder);
-            SprinteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
-            SprinteBorder.GetComponent<exSpriteBorder>().width = 165;
-            SprinteBorder.GetComponent<exSpriteBorder>().height = 98;
-            SprinteBorder.transform.position = PlaceObjects[19].transform.position + Vector3.right * 31 + Vector3.back * 50;
+            Destroy(SpriteBorder);
+            SpriteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
+            SpriteBorder.GetComponent<exSpriteBorder>().width = 165;
+            SpriteBorder.GetComponent<exSpriteBorder>().height = 98;
+            SpriteBorder.transform.position = PlaceObjects[19].transform.position + Vector3.right * 31 + Vector3.back * 50;
             MessageBox = (GameObject)GameObject.Instantiate(Resources.Load("StepMessage"));
             MessageBox.GetComponentInChildren<exSpriteFont>().text = GameString.GetString("TUTO_007");
         }
@@ -1225,11 +1225,11 @@ public class PuzzleGenerator : MonoBehaviour
             // 다섯번째 22 23 터치
         else if (mStep == 4)
         {
-            Destroy(SprinteBorder);
-            SprinteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
-            SprinteBorder.GetComponent<exSpriteBorder>().width = 165;
-            SprinteBorder.GetComponent<exSpriteBorder>().height = 98;
-            SprinteBorder.transform.position = PlaceObjects[22].transform.position + Vector3.right * 31 + Vector3.back * 50;
+            Destroy(SpriteBorder);
+            SpriteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
+            SpriteBorder.GetComponent<exSpriteBorder>().width = 165;
+            SpriteBorder.GetComponent<exSpriteBorder>().height = 98;
+            SpriteBorder.transform.position = PlaceObjects[22].transform.position + Vector3.right * 31 + Vector3.back * 50;
         }
 
         // Adds this step's scripted turns to the stage counter.
@@ -1265,8 +1265,8 @@ public class PuzzleGenerator : MonoBehaviour
             }
         }
 
-        SprinteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
-        SprinteBorder.transform.position = PlaceObjects[10].transform.position + Vector3.down * 31 + Vector3.back * 50;
+        SpriteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
+        SpriteBorder.transform.position = PlaceObjects[10].transform.position + Vector3.down * 31 + Vector3.back * 50;
 
         Destroy(MessageBox);
         MessageBox = (GameObject)GameObject.Instantiate(Resources.Load("StepMessage"));
@@ -1318,11 +1318,11 @@ public class PuzzleGenerator : MonoBehaviour
         MessageBox.GetComponentInChildren<exSpriteFont>().text = GameString.GetString("TUTO_006");
         GUITutorialPanel.sInstance.Steps[6].transform.Find("SpriteArea").gameObject.SetActiveRecursively(false);
 
-        Destroy(SprinteBorder);
-        SprinteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
-        SprinteBorder.GetComponent<exSpriteBorder>().width = 165;
-        SprinteBorder.GetComponent<exSpriteBorder>().height = 98;
-        SprinteBorder.transform.position = PlaceObjects[31].transform.position + Vector3.right * 31 + Vector3.back * 50;
+        Destroy(SpriteBorder);
+        SpriteBorder = (GameObject)GameObject.Instantiate(Resources.Load("SpriteBorder"));
+        SpriteBorder.GetComponent<exSpriteBorder>().width = 165;
+        SpriteBorder.GetComponent<exSpriteBorder>().height = 98;
+        SpriteBorder.transform.position = PlaceObjects[31].transform.position + Vector3.right * 31 + Vector3.back * 50;
     }
 
     /// <summary>
@@ -1349,24 +1349,24 @@ public class PuzzleGenerator : MonoBehaviour
         if (aIndex >= 0 && aIndex < PlaceObjects.Length)
         {
             PuzzleItem aSiblingItem = PlaceObjects[aIndex];
-            if (aSiblingItem.State == PuzzleItem.PuzzleItemState.STAY && mTouchObjects.PuzzleType != aSiblingItem.PuzzleType)
+            if (aSiblingItem.State == PuzzleItem.PuzzleItemState.STAY && mTouchObject.PuzzleType != aSiblingItem.PuzzleType)
             {
-                mTouchObjects.MoveingPair = aSiblingItem;
+                mTouchObject.MovingPair = aSiblingItem;
                 if (mPuzzleItemShade != null)
                 {
                     // The shade target is only recomputed when the partner changes. It uses 64
                     // units per cell.
-                    if (mTouchObjects.TargetPosition == Vector3.zero || mPuzzleItemShade.GetComponent<PuzzleItem>().MoveingPair != aSiblingItem)
+                    if (mTouchObject.TargetPosition == Vector3.zero || mPuzzleItemShade.GetComponent<PuzzleItem>().MovingPair != aSiblingItem)
                     {
-                        mTouchObjects.TargetPosition = new Vector3(aSiblingItem.X * 64, aSiblingItem.Y * 64, aSiblingItem.transform.localPosition.z);
-                        mPuzzleItemShade.GetComponent<PuzzleItem>().MoveingPair = aSiblingItem;
+                        mTouchObject.TargetPosition = new Vector3(aSiblingItem.X * 64, aSiblingItem.Y * 64, aSiblingItem.transform.localPosition.z);
+                        mPuzzleItemShade.GetComponent<PuzzleItem>().MovingPair = aSiblingItem;
                     }
                 }
                 aSiblingItem.Dragging = true;
-                aSiblingItem.transform.position = Vector3.Lerp(aSiblingItem.transform.position, mTouchObjects.OringinPosition, Time.deltaTime * 10.0f);
+                aSiblingItem.transform.position = Vector3.Lerp(aSiblingItem.transform.position, mTouchObject.OriginPosition, Time.deltaTime * 10.0f);
                 if (mPuzzleItemShade != null)
                 {
-                    mPuzzleItemShade.transform.localPosition = Vector3.Lerp(mPuzzleItemShade.transform.localPosition, new Vector3(mTouchObjects.TargetPosition.x, mTouchObjects.TargetPosition.y, mTouchObjects.TargetPosition.z + 35), Time.deltaTime * 50.0f);
+                    mPuzzleItemShade.transform.localPosition = Vector3.Lerp(mPuzzleItemShade.transform.localPosition, new Vector3(mTouchObject.TargetPosition.x, mTouchObject.TargetPosition.y, mTouchObject.TargetPosition.z + 35), Time.deltaTime * 50.0f);
                 }
             }
         }
@@ -1383,10 +1383,10 @@ public class PuzzleGenerator : MonoBehaviour
             if (PlaceObjects[iSiblingIndex] != null)
             {
                 PlaceObjects[iSiblingIndex].Dragging = false;
-                if (mTouchObjects.MoveingPair != null && mTouchObjects.MoveingPair.Equals(PlaceObjects[iSiblingIndex]))
+                if (mTouchObject.MovingPair != null && mTouchObject.MovingPair.Equals(PlaceObjects[iSiblingIndex]))
                 {
-                    mTouchObjects.MoveingPair = null;
-                    mTouchObjects.TargetPosition = Vector3.zero;
+                    mTouchObject.MovingPair = null;
+                    mTouchObject.TargetPosition = Vector3.zero;
                 }
             }
         }
@@ -1526,8 +1526,7 @@ public class PuzzleGenerator : MonoBehaviour
     /// </summary>
     public void MovePuzzleItemIndex(PuzzleItem aPuzzleItem, int toIndex)
     {
-        int aPuzzleItemIndex = aPuzzleItem.PuzzleIndex;
-        this.PlaceObjects[aPuzzleItemIndex] = null;
+        this.PlaceObjects[aPuzzleItem.PuzzleIndex] = null;
         this.PlaceObjects[toIndex] = aPuzzleItem;
         aPuzzleItem.SetIndex(toIndex);
     }
@@ -1546,22 +1545,22 @@ public class PuzzleGenerator : MonoBehaviour
         {
             if (aItem.Y - bItem.Y < 0)
             {
-                return -1 * 7;
+                return (int)PuzzleDirection.UP;
             }
             else
             {
-                return 7;
+                return (int)PuzzleDirection.DOWN;
             }
         }
         else if (aItem.Y == bItem.Y)
         {
             if (aItem.X - bItem.X > 0)
             {
-                return 1;
+                return (int)PuzzleDirection.RIGHT;
             }
             else
             {
-                return -1;
+                return (int)PuzzleDirection.LEFT;
             }
         }
         else
@@ -1588,22 +1587,22 @@ public class PuzzleGenerator : MonoBehaviour
         {
             if (aY - bY < 0)
             {
-                return -1 * 7;
+                return (int)PuzzleDirection.UP;
             }
             else
             {
-                return 7;
+                return (int)PuzzleDirection.DOWN;
             }
         }
         else if (Mathf.Abs(aX - bX) > Mathf.Abs(aY - bY))
         {
             if (aX - bX > 0)
             {
-                return 1;
+                return (int)PuzzleDirection.RIGHT;
             }
             else
             {
-                return -1;
+                return (int)PuzzleDirection.LEFT;
             }
         }
         else
@@ -1718,7 +1717,7 @@ public class PuzzleGenerator : MonoBehaviour
     public void DetectContinuous(List<List<PuzzleItem>> iContinuousItems = null)
     {
         // 2x2
-        if(!mHorizontalFrist)
+        if(!mHorizontalFirst)
         DetectRegularSquare(iContinuousItems);
 
 
@@ -1790,7 +1789,7 @@ public class PuzzleGenerator : MonoBehaviour
         }
 
         // 2x2
-        if(mHorizontalFrist)
+        if(mHorizontalFirst)
         DetectRegularSquare(iContinuousItems);
 
 
@@ -1892,12 +1891,12 @@ public class PuzzleGenerator : MonoBehaviour
                     {
                         // Order top-left, top-right, bottom-left, bottom-right. The 4-tile checks
                         // in IsValidArray and IsSquareArray depend on this order.
-                        List<PuzzleItem> item = new List<PuzzleItem>();
-                        item.Add(PlaceObjects[aIndex]);
-                        item.Add(PlaceObjects[bIndex]);
-                        item.Add(PlaceObjects[aIndex + Width]);
-                        item.Add(PlaceObjects[bIndex + Width]);
-                        iContinuousItems.Add(item);
+                        List<PuzzleItem> squareItems = new List<PuzzleItem>();
+                        squareItems.Add(PlaceObjects[aIndex]);
+                        squareItems.Add(PlaceObjects[bIndex]);
+                        squareItems.Add(PlaceObjects[aIndex + Width]);
+                        squareItems.Add(PlaceObjects[bIndex + Width]);
+                        iContinuousItems.Add(squareItems);
                     }
                 }
             }
@@ -1915,7 +1914,7 @@ public class PuzzleGenerator : MonoBehaviour
     /// <summary>
     /// Blocks re-entry. A nested call returns false without emitting anything.
     /// </summary>
-    bool mEmiting = false;
+    bool mEmitting = false;
    
     /// <summary>
     /// Emits the match that holds aTouchIndex and queues the cells that move as a result for the
@@ -1923,12 +1922,12 @@ public class PuzzleGenerator : MonoBehaviour
     /// </summary>
     private bool EmitContinuous(int aTouchIndex, bool autoEmit)
     {
-        if (mEmiting)
+        if (mEmitting)
             return false;
 
         try
         {
-            mEmiting = true;
+            mEmitting = true;
             int i = aTouchIndex / Width;
             int j = aTouchIndex % Width;
 
@@ -1944,7 +1943,7 @@ public class PuzzleGenerator : MonoBehaviour
             foreach (PuzzleItem item in PlaceObjects)
             {
                 if (item != null)
-                    item.SaveInfomation();
+                    item.SaveInformation();
             }
 
             PuzzleItem aItem = PlaceObjects[aTouchIndex];
@@ -2146,7 +2145,7 @@ public class PuzzleGenerator : MonoBehaviour
         }
         finally
         {
-            mEmiting = false;
+            mEmitting = false;
         }
     }
 
@@ -2290,15 +2289,15 @@ public class PuzzleGenerator : MonoBehaviour
             }
         }
 
-        bool s = false;
+        bool isSquare = false;
 
         if (items.Count == 4)
         {
-            s = items[0].Y == items[1].Y && items[0].X == items[2].X &&
+            isSquare = items[0].Y == items[1].Y && items[0].X == items[2].X &&
                        items[2].Y == items[3].Y && items[1].X == items[3].X;
         }
 
-        return yCheck || xCheck || s;
+        return yCheck || xCheck || isSquare;
     }
 
     /// <summary>
@@ -2331,7 +2330,7 @@ public class PuzzleGenerator : MonoBehaviour
     /// True when every tile shares the first tile's column and the group is at least Continuous
     /// long.
     /// </summary>
-    public bool IsVercitalArray(List<PuzzleItem> items)
+    public bool IsVerticalArray(List<PuzzleItem> items)
     {
         if (items.Count < Continuous)
         {
@@ -2365,14 +2364,14 @@ public class PuzzleGenerator : MonoBehaviour
             return false;
         }
 
-        bool s = false;
+        bool isSquare = false;
 
         if (items.Count == 4)
         {
-            s = items[0].Y == items[1].Y && items[0].X == items[2].X &&
+            isSquare = items[0].Y == items[1].Y && items[0].X == items[2].X &&
                        items[2].Y == items[3].Y && items[1].X == items[3].X;
         }
 
-        return s;
+        return isSquare;
     }
 }
