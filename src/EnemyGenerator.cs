@@ -47,7 +47,7 @@ public class EnemyGenerator : MonoBehaviour {
 			Debug.LogError("Offset over flow OffsetX:" + wave.Offset.x + " EnemySet:" + aEnemySet.ID + " StageIndex:" + StageController.sInstance.GetStageIndex());
 			return;
 		}
-		GameObject enemyObject = Instantiate(SystemController.sEnemyList[(int)enemyNo]) as GameObject;
+		GameObject enemyObject = Instantiate(SystemController.sEnemyList[enemyNo]) as GameObject;
 		enemyObject.transform.position = EmitPoints[aEnemySet.Position + (int)wave.Offset.x - 1].transform.position + Vector3.up * aEnemySet.Delta * EnemySize.y + Vector3.forward * mZindex;
 		enemyObject.transform.parent = EmitPoints[aEnemySet.Position + (int)wave.Offset.x - 1].transform;
 		enemyObject.transform.position += Vector3.down * wave.Offset.y;
@@ -131,7 +131,7 @@ public class EnemyGenerator : MonoBehaviour {
 		public int Compare(T aEnemyObject, T bEnemyObject) {
 			EnemyController aEnemyController = aEnemyObject as EnemyController;
 			EnemyController bEnemyController = bEnemyObject as EnemyController;
-			int i = 0;
+			int result = 0;
 
 			if(aEnemyController == null && bEnemyController == null) {
 				return 0;
@@ -145,18 +145,18 @@ public class EnemyGenerator : MonoBehaviour {
 			}
 
 			if(aEnemyController.transform.position.y > bEnemyController.transform.position.y) {
-				i = 1;
+				result = 1;
 			} else if(aEnemyController.transform.position.y < bEnemyController.transform.position.y) {
-				i = -1;
+				result = -1;
 			} else if(aEnemyController.transform.position.x > bEnemyController.transform.position.x) {
-					i = -1;
+					result = -1;
 			} else if(aEnemyController.transform.position.x < bEnemyController.transform.position.x) {
-					i = 1;
+					result = 1;
 			} else {
-				i = 0;
+				result = 0;
 			}
 
-			return i;
+			return result;
 		}
 	}
 }

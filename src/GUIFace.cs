@@ -94,9 +94,9 @@ public class GUIFace : GUIPanel
     private static void ShowHero()
     {
         sInstance.HeroName.SetActiveRecursively(true);
-        // Wraps the stage number into the range 1 to MAX_STAGE_COUNT. A remainder of 0 maps to 45.
+        // Wraps the stage number into the range 1 to MAX_STAGE_COUNT. A remainder of 0 maps to MAX_STAGE_COUNT.
         int stageNum = (StageController.sInstance.Stage + 1) % PlayerController.MAX_STAGE_COUNT;
-        stageNum = (stageNum == 0 ? 45 : stageNum);
+        stageNum = (stageNum == 0 ? PlayerController.MAX_STAGE_COUNT : stageNum);
         string heroName = GameString.GetString(string.Format("HERO_HEAD",
                                                               new object[]
                                                               {
@@ -165,12 +165,12 @@ public class GUIFace : GUIPanel
     {
     }
 
-    public static void ShowCombo(int i)
+    public static void ShowCombo(int iComboIndex)
     {
-        // The label shows i + 1, and strength is shown as i * 3. Index 2 gives combo 3 and
+        // The label shows iComboIndex + 1, and strength is shown as iComboIndex * 3. Index 2 gives combo 3 and
         // strength 6.
-        sInstance.labelCombo.text = (i + 1).ToString();
-        sInstance.labelStrength.text = (i * 3).ToString();
+        sInstance.labelCombo.text = (iComboIndex + 1).ToString();
+        sInstance.labelStrength.text = (iComboIndex * 3).ToString();
         // The first combo blends in the intro animation. Later combos replay the retry animation.
         if(sInstance.comboUI.active == false)
         {
@@ -259,7 +259,7 @@ public class GUIFace : GUIPanel
             PlayerController.sInstance.PuzzleGenerator.UseItem = ItemType.POTION;
             // Index 0 is the potion count, matching SyncItemButton. Usage is marked before
             // SyncItemCount, which refreshes the buttons.
-            PlayerController.sInstance.ItemCount[0]--;
+            PlayerController.sInstance.ItemCount[(int)ItemType.POTION]--;
 
             if(GameManager.sInstance.ShowPotion)
             {
@@ -286,7 +286,7 @@ public class GUIFace : GUIPanel
         if(iTransform.name == "Item_002" && PlayerController.sInstance.PuzzleGenerator.UseItem == ItemType.NONE && !mPleaseClickPotion && PlayerController.sInstance.PuzzleGenerator.mSpatialBomb == null)
         {
             PlayerController.sInstance.PuzzleGenerator.UseItem = ItemType.BOMB;
-            PlayerController.sInstance.ItemCount[1]--;
+            PlayerController.sInstance.ItemCount[(int)ItemType.BOMB]--;
             if(!GameManager.sInstance.ShowPotion)
             {
                 Destroy(PlayerController.sInstance.PuzzleGenerator.MessageBox);
@@ -299,15 +299,15 @@ public class GUIFace : GUIPanel
         if(iTransform.name == "Item_003" && PlayerController.sInstance.PuzzleGenerator.UseItem == ItemType.NONE && !mPleaseClickPotion)
         {
             // Color change marks every placed piece, skipping empty slots.
-            foreach(PuzzleItem go in PlayerController.sInstance.PuzzleGenerator.PlaceObjects)
+            foreach(PuzzleItem puzzleItem in PlayerController.sInstance.PuzzleGenerator.PlaceObjects)
             {
-                if(go != null)
+                if(puzzleItem != null)
                 {
-                    go.MarkDisable();
+                    puzzleItem.MarkDisable();
                 }
             }
             PlayerController.sInstance.PuzzleGenerator.UseItem = ItemType.CHANGE_COLOR;
-            PlayerController.sInstance.ItemCount[2]--;
+            PlayerController.sInstance.ItemCount[(int)ItemType.CHANGE_COLOR]--;
 
             SyncItemCount();
         }

@@ -18,7 +18,7 @@ public class GUIHomeController : GUIController
 	public exSpriteFont LabelLevel;
 	public UIWall[] WallList;
 
-	bool mBasePanelVisibled = false;
+	bool mBasePanelVisible = false;
 	
 	public override void OnButtonPressed (Transform iTransform)
 	{
@@ -85,11 +85,11 @@ public class GUIHomeController : GUIController
 	
 
 	/// <summary>
-	/// mBasePanelVisibled tracks the base panel's visibility here, not the panel's own state, so a
+	/// mBasePanelVisible tracks the base panel's visibility here, not the panel's own state, so a
 	/// Show or Hide made elsewhere leaves the two out of step.
 	/// </summary>
 	void toggleBasePanel(){
-		if (mBasePanelVisibled) {
+		if (mBasePanelVisible) {
 			BasePanel.Hide ();
 			// Hiding the base panel hides the user status panel too, so the status panel is never
 			// left open without it.
@@ -97,7 +97,7 @@ public class GUIHomeController : GUIController
 		} else {
 			BasePanel.Show ();
 		}
-		mBasePanelVisibled = !mBasePanelVisibled;
+		mBasePanelVisible = !mBasePanelVisible;
 	}
 
 	void showUserStatus(){
@@ -132,7 +132,7 @@ public class GUIHomeController : GUIController
 		IslandPanel.Hide ();
 		StageSelectPanel.Hide ();
 		BasePanel.Hide();
-		mBasePanelVisibled = false;
+		mBasePanelVisible = false;
 		BasePanel.gameObject.SetActiveRecursively(false);
 		WallGenerator.sInstance.ResetWall ();
 		

@@ -112,7 +112,7 @@ public class GUIIslandPanel : GUIPanel
 		WaveSprite.color = this.IsLandColorSet[index].WaveColor;
 		SeaSprite.color  = this.IsLandColorSet[index].SeaColor;
 			
-		if( PlayerController.sInstance.GetAvaiavleScenario() > 0)
+		if( PlayerController.sInstance.GetAvailableScenario() > 0)
 		{
 			Akumazo.active = true;
 			
@@ -152,28 +152,28 @@ public class GUIIslandPanel : GUIPanel
 	}
 	
 	/// <summary>
-	/// A last stage of 45 moves to the next scenario unless this is already the final one. Stages
-	/// 15 and 30 open world 1 or 2, e.g. 30 gives j = 2 and the key "ISLAND_OPEN_002".
+	/// A last stage of MAX_STAGE_COUNT moves to the next scenario unless this is already the final one. Stages
+	/// 15 and 30 open world 1 or 2, e.g. 30 gives aWorldIndex = 2 and the key "ISLAND_OPEN_002".
 	/// </summary>
 	void EventMessageShow(){
 		
-		if(PlayerController.sInstance.GetLastStageInScenario() == 45)
+		if(PlayerController.sInstance.GetLastStageInScenario() == PlayerController.MAX_STAGE_COUNT)
 		{
 			if( GameManager.CurrentScenario < PlayerController.MAX_SCENARIO_COUNT - 1) { 
-				GameObject l_obj = (GameObject)Instantiate (Resources.Load ("ScenarioEvent"));
-				l_obj.GetComponent<ScenarioEndController>().Scenario = GameManager.CurrentScenario+1;
+				GameObject aScenarioEvent = (GameObject)Instantiate (Resources.Load ("ScenarioEvent"));
+				aScenarioEvent.GetComponent<ScenarioEndController>().Scenario = GameManager.CurrentScenario+1;
 			}
 			
 		}else{
-			int j = 0;
-			if( PlayerController.sInstance.GetLastStageInScenario() == 15) j = 1;
-			if( PlayerController.sInstance.GetLastStageInScenario() == 30) j = 2;
+			int aWorldIndex = 0;
+			if( PlayerController.sInstance.GetLastStageInScenario() == 15) aWorldIndex = 1;
+			if( PlayerController.sInstance.GetLastStageInScenario() == 30) aWorldIndex = 2;
 			
-			if (j > 0)
+			if (aWorldIndex > 0)
 			{	
-				GUIMaouPanel p = (GUIMaouPanel)GUIPanelManager.GetPanel("SpeechPanel");
-				p.MessageText.SetText(GameString.GetString("ISLAND_OPEN_00" + j));		
-				p.Show();
+				GUIMaouPanel aSpeechPanel = (GUIMaouPanel)GUIPanelManager.GetPanel("SpeechPanel");
+				aSpeechPanel.MessageText.SetText(GameString.GetString("ISLAND_OPEN_00" + aWorldIndex));		
+				aSpeechPanel.Show();
 			}
 		}
 	}
@@ -184,9 +184,9 @@ public class GUIIslandPanel : GUIPanel
 	/// </summary>
 	void WorldsOnClick(int iIndex){
 		if (iIndex > 0 && Locks[iIndex - 1].active) {
-			GUIMaouPanel p = (GUIMaouPanel)GUIPanelManager.GetPanel("SpeechPanel");
-			p.MessageText.SetText(GameString.GetString("ISLAND_00" + iIndex));
-			p.Show();
+			GUIMaouPanel aSpeechPanel = (GUIMaouPanel)GUIPanelManager.GetPanel("SpeechPanel");
+			aSpeechPanel.MessageText.SetText(GameString.GetString("ISLAND_00" + iIndex));
+			aSpeechPanel.Show();
 			return;
 		}
 		GameManager.CurrentWorld = iIndex;

@@ -10,7 +10,7 @@ public class GUILibraryPanel : GUIPanel
 	public GameObject ScrollViewContent;
 	public Vector2 StartPosition;
 	public Vector2 DeltaPosition;
-	GUILibraryDetailPanel aPanel;
+	GUILibraryDetailPanel mDetailPanel;
 	public GameObject[] CharacterButtonList;
 	float mScrollZ;
 	public System.Action OnStarted;
@@ -168,16 +168,16 @@ public class GUILibraryPanel : GUIPanel
 	{
 		// The detail panel is filled in only through OnStarted, after its own Start has run. Input
 		// on this panel stays off until the detail panel turns it back on.
-		aPanel = ((GameObject)(GameObject)Instantiate (Resources.Load ("LibraryDetailPanel"))).GetComponent<GUILibraryDetailPanel> ();
-		aPanel.transform.parent = transform.parent;
-		aPanel.LibraryPanel = this;
+		mDetailPanel = ((GameObject)Instantiate (Resources.Load ("LibraryDetailPanel"))).GetComponent<GUILibraryDetailPanel> ();
+		mDetailPanel.transform.parent = transform.parent;
+		mDetailPanel.LibraryPanel = this;
 		exSpriteAnimation aAnimation = iSelectedItem.GetComponentInChildren<exSpriteAnimation> ();
 		int aIndex = int.Parse (iSelectedItem.name.Replace ("CharacterButton_", string.Empty).Replace ("(Clone)", string.Empty));
 		InputActive = false;
 		
-		aPanel.OnStarted = delegate() {
-			aPanel.Show ();
-			aPanel.SetIndexAndObject (aIndex, (GameObject)Instantiate (aAnimation.gameObject));
+		mDetailPanel.OnStarted = delegate() {
+			mDetailPanel.Show ();
+			mDetailPanel.SetIndexAndObject (aIndex, (GameObject)Instantiate (aAnimation.gameObject));
 		};
 	}
 	/// <summary>
@@ -185,7 +185,7 @@ public class GUILibraryPanel : GUIPanel
 	/// </summary>
 	public override void OnEscape ()
 	{
-		if (aPanel == null)
+		if (mDetailPanel == null)
 		{
 			base.OnEscape ();
 			Hide();

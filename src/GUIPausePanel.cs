@@ -36,9 +36,9 @@ public class GUIPausePanel : GUIPanel
 		}
 		if( iTransform.name == "ButtonShop" ) {
 			Toggle ();
-			GUIShopPanel l_GUI = (GUIShopPanel)GUIPanelManager.GetPanel("ShopPanel");
-			l_GUI.IsShowItems = true;
-			l_GUI.IsDelivery = true;
+			GUIShopPanel l_ShopPanel = (GUIShopPanel)GUIPanelManager.GetPanel("ShopPanel");
+			l_ShopPanel.IsShowItems = true;
+			l_ShopPanel.IsDelivery = true;
 			GUIPanelManager.Show ("ShopPanel");			
 		}
 	}

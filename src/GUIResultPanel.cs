@@ -221,9 +221,9 @@ public class GUIResultPanel : GUIPanel {
 	public override void OnPostShow() {
 		if (IsWin) {
 			for (int i=1; i<=3; i++) {
-				// ResultStart is the number of stars earned in this run, and only that many stars
+				// ResultStar is the number of stars earned in this run, and only that many stars
 				// are emitted. A value of 0 emits none.
-				if (i <= PlayerController.sInstance.ResultStart) {
+				if (i <= PlayerController.sInstance.ResultStar) {
 					Stars[i-1].Emit();
 				}
 			}

@@ -32,9 +32,9 @@ public class GUIScenarioPanel : GUIPanel {
 		
 		int i = 0;
 		foreach(GameObject bt in ScenarioButtons){
-			// Buttons up to and including the index returned by GetAvaiavleScenario are active;
+			// Buttons up to and including the index returned by GetAvailableScenario are active;
 			// any later ones are hidden.
-			if(i <= PlayerController.sInstance.GetAvaiavleScenario()){
+			if(i <= PlayerController.sInstance.GetAvailableScenario()){
 				bt.SetActiveRecursively(true);
 				// ScenarioFlags[i-1] equal to 0 means chapter i has not been opened yet. The Find
 				// check stops a second icon from being added each time the panel opens.

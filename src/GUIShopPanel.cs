@@ -73,8 +73,8 @@ public class GUIShopPanel : GUIPanel {
 		base.Update();
 	}
 
-	public void SetPrepare(bool flag){
-		mIsPrepare = flag;
+	public void SetPrepare(bool iIsPrepare){
+		mIsPrepare = iIsPrepare;
 	}
 	
 	public override void OnPreShow ()

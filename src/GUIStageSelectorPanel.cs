@@ -79,7 +79,7 @@ public class GUIStageSelectorPanel : GUIPanel {
 			_NewButton.transform.position = transform.position;
 			
 			// Three columns: with the defaults, button 4 (count 4) lands at x -38 + 40, y 60 - 32.
-			_NewButton.transform.localPosition = ButtonFirstPosition + Vector3.right * (int)(_Count%3)*(ButtonDeltaX) + Vector3.down * (int)(_Count/3)*(ButtonDeltaY);
+			_NewButton.transform.localPosition = ButtonFirstPosition + Vector3.right * (_Count%3)*(ButtonDeltaX) + Vector3.down * (_Count/3)*(ButtonDeltaY);
 			if(_Index == NewStageIndex) {
 				NewIcon = (GameObject)GameObject.Instantiate(NewIconPrefab);
 				NewIcon.transform.parent = _NewButton.transform;

@@ -79,24 +79,24 @@ public class GUITutorialPanel : GUIController {
 		return GameManager.sInstance.Tutorial;
 	}
 	
-	public IEnumerator MessageShow(GUIBasePanel gUIBasePanel)
+	public IEnumerator MessageShow(GUIBasePanel iGUIBasePanel)
 	{
 		yield return new WaitForSeconds(.5f);
 		
 		// The message object is kept on the base panel so it can be removed there later.
-		gUIBasePanel.TutorialMessage = (GameObject)GameObject.Instantiate(Resources.Load("StepMessage"));
+		iGUIBasePanel.TutorialMessage = (GameObject)GameObject.Instantiate(Resources.Load("StepMessage"));
 		
 		GameObject hand = (GameObject)GameObject.Instantiate(Resources.Load("Hand"));
-		hand.transform.parent = gUIBasePanel.TutorialMessage.transform;
+		hand.transform.parent = iGUIBasePanel.TutorialMessage.transform;
 		
-		gUIBasePanel.TutorialMessage.transform.parent = gUIBasePanel.transform;
-		gUIBasePanel.TutorialMessage.transform.position = new Vector3(0,350,-100);
+		iGUIBasePanel.TutorialMessage.transform.parent = iGUIBasePanel.transform;
+		iGUIBasePanel.TutorialMessage.transform.position = new Vector3(0,350,-100);
 		
 		hand.transform.GetChild(0).animation.Play("AnimateArrowClick");
 		hand.transform.position = new Vector3(60, 200, 0);
 		hand.transform.localRotation = Quaternion.AngleAxis(45, Vector3.forward);
 		
-		gUIBasePanel.TutorialMessage.GetComponentInChildren<exSpriteFont>().text = GameString.GetString ("TUTO_19");
+		iGUIBasePanel.TutorialMessage.GetComponentInChildren<exSpriteFont>().text = GameString.GetString ("TUTO_19");
 	}
 	
 	public IEnumerator GotoWorld()

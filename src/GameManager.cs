@@ -71,8 +71,8 @@ public class GameManager : MonoBehaviour {
 		GUIPanelManager.GetPanel("BasePanel").Hide();
 		GUIPanelManager.GetPanel("BasePanel").gameObject.SetActiveRecursively(false);
 
-		GameObject Obj = (GameObject)Instantiate(Resources.Load("TutorialPanel"));
-		Obj.transform.parent = GUIPanelManager.GetPanel("IslandPanel").transform.parent;
+		GameObject aTutorialPanel = (GameObject)Instantiate(Resources.Load("TutorialPanel"));
+		aTutorialPanel.transform.parent = GUIPanelManager.GetPanel("IslandPanel").transform.parent;
 
 		GUIFace.Reset();
 		if (Background != null)

@@ -174,8 +174,7 @@ public static class Native
         AndroidJavaClass cls = new AndroidJavaClass(Property.BundleIdentifier+".AppHelper");
         if (cls != null)
         {
-            int resume = cls.CallStatic<int>("getSoundResume");
-            return resume;
+            return cls.CallStatic<int>("getSoundResume");
         }
         return 0;
     }

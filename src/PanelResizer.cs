@@ -18,8 +18,8 @@ public class PanelResizer : MonoBehaviour {
         gameObject.transform.localScale = new Vector3(aspect*scale.x, aspect*scale.y, 1);
 
         // Shifts the panel up by half the height times (aspect-1), to make up for the scaling.
-        var a = this.transform.root.camera.orthographicSize*(aspect-1);
-        this.transform.Translate(0, a , 0);
+        var offsetY = this.transform.root.camera.orthographicSize*(aspect-1);
+        this.transform.Translate(0, offsetY , 0);
 		
         // Runs once; the component removes itself after setting the layout.
         Destroy(this);

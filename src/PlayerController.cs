@@ -68,7 +68,7 @@ public class PlayerController : MonoBehaviour {
     public bool SettingSE = true;
     public bool SettingBGM = true;
 
-    public int ResultStart;
+    public int ResultStar;
 
     public float ExpCoefficient = 1;
     public int StageExpAddition;
@@ -336,17 +336,17 @@ public class PlayerController : MonoBehaviour {
             catch {}
 
             try {
-            int[] wArray =
+            int[] wallArray =
             PlayerPrefs.GetString(GameKeys.WallLevel.ToString(), string.Empty).Split(',').ToList().ConvertAll(s=>int.Parse(s)).ToArray();
-            mWallLevels = wArray;
+            mWallLevels = wallArray;
 
             }
             catch {}
 
             try {
-            int[] zArray =
+            int[] libraryArray =
             PlayerPrefs.GetString(GameKeys.LibraryFlags.ToString(), string.Empty).Split(',').ToList().ConvertAll(s=>int.Parse(s)).ToArray();
-            LibraryFlags = zArray;
+            LibraryFlags = libraryArray;
             }
             catch {}
 
@@ -598,9 +598,9 @@ public class PlayerController : MonoBehaviour {
     public int GetLastStage()
     {
         int Answer = 0;
-        foreach (int Stage in PlayerController.sInstance.StageStar)
+        foreach (int Star in PlayerController.sInstance.StageStar)
         {
-            if (Stage == 0)
+            if (Star == 0)
             {
                 break;
             }
@@ -625,7 +625,7 @@ public class PlayerController : MonoBehaviour {
         return false;
     }
 
-    public int GetAvaiavleScenario()
+    public int GetAvailableScenario()
     {
         int Answer = 0;
         if (StageStar[44] > 0)
@@ -690,26 +690,26 @@ public class PlayerController : MonoBehaviour {
         {
             if (HpRatio > 0.85f)
             {
-                ResultStart = 3;
-                if (StageStar[StageController.Stage] < ResultStart)
+                ResultStar = 3;
+                if (StageStar[StageController.Stage] < ResultStar)
                 {
-                    StageStar[StageController.Stage] = ResultStart;
+                    StageStar[StageController.Stage] = ResultStar;
                 }
             }
             else if (HpRatio > 0.70f)
             {
-                ResultStart = 2;
-                if (StageStar[StageController.Stage] < ResultStart)
+                ResultStar = 2;
+                if (StageStar[StageController.Stage] < ResultStar)
                 {
-                    StageStar[StageController.Stage] = ResultStart;
+                    StageStar[StageController.Stage] = ResultStar;
                 }
             }
             else
             {
-                ResultStart = 1;
-                if (StageStar[StageController.Stage] < ResultStart)
+                ResultStar = 1;
+                if (StageStar[StageController.Stage] < ResultStar)
                 {
-                    StageStar[StageController.Stage] = ResultStart;
+                    StageStar[StageController.Stage] = ResultStar;
                 }
             }
         }
@@ -725,8 +725,8 @@ public class PlayerController : MonoBehaviour {
 
             if (!GameManager.sInstance.Tutorial)
             {
-                GUIStageSelectorPanel mGUI = (GUIStageSelectorPanel)GUIPanelManager.GetPanel("StageSelectPanel");
-                mGUI.NewStageIndex = GameManager.CurrentStage + 1;
+                GUIStageSelectorPanel aStageSelectPanel = (GUIStageSelectorPanel)GUIPanelManager.GetPanel("StageSelectPanel");
+                aStageSelectPanel.NewStageIndex = GameManager.CurrentStage + 1;
             }
         }
         CalcStageFinished();

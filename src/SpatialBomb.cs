@@ -112,7 +112,7 @@ public class SpatialBomb : MonoBehaviour
 				}
 			}
 		}
-		foreach (var para in lastColliders)
-			para.mSprite.color = new Color (1.0f, .4f, .4f, 1.0f);
+		foreach (var enemy in lastColliders)
+			enemy.mSprite.color = new Color (1.0f, .4f, .4f, 1.0f);
 	}
 }

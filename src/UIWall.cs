@@ -31,8 +31,8 @@ public class UIWall : MonoBehaviour
 
 	public void Refresh()
 	{
-		int playerLevel = PlayerController.sInstance.GetWallLevel(this.Index)+1;
-		GetComponent<exSpriteAnimation>().Play("UIWall_00" + playerLevel );
+		int animNumber = PlayerController.sInstance.GetWallLevel(this.Index)+1;
+		GetComponent<exSpriteAnimation>().Play("UIWall_00" + animNumber );
 	}
 
 	public void Reset()

@@ -16,7 +16,7 @@ public class ProgressRuleTests : Play
 		walls.GetWall(2).Damage(6);
 		DebugPanel("Win");
 		Do("wait 6");
-		Assert.Equal(2, Player.ResultStart);
+		Assert.Equal(2, Player.ResultStar);
 		Assert.Equal(3, Player.StageStar[0]);
 		Assert.Equal(new[] { true, true, false }, ((GUIResultPanel)Panel("ResultPanel")).Stars.Select(s => s.transform.GetChild(0).gameObject.active));
 	}
