@@ -46,12 +46,12 @@ public class GUILibraryDetailPanel : GUIPanel
 	}
 	
 	/// <summary>
-	/// The parameter mIndex hides the field of the same name; only the text keys use it. The copy
+	/// The index only picks the text keys; the field mIndex is left as it is. The copy
 	/// is shown at double scale, one unit in front of the backdrop.
 	/// </summary>
-	public void SetIndexAndObject(int mIndex, GameObject imageObject){
-		Name.SetText (GameString.GetString ("CHAR_NAME_" + mIndex));
-		Description.SetText (GameString.GetString ("CHAR_DESC_" + mIndex));
+	public void SetIndexAndObject(int iIndex, GameObject imageObject){
+		Name.SetText (GameString.GetString ("CHAR_NAME_" + iIndex));
+		Description.SetText (GameString.GetString ("CHAR_DESC_" + iIndex));
 		
 		mEnemyObject = imageObject;
 		imageObject.transform.localScale = new Vector3 (2f, 2f, 1f);
