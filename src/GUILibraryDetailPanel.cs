@@ -46,7 +46,7 @@ public class GUILibraryDetailPanel : GUIPanel
 	}
 	
 	/// <summary>
-	/// The index only picks the text keys; the field mIndex is left as it is. The copy
+	/// The index only picks the text keys. The copy
 	/// is shown at double scale, one unit in front of the backdrop.
 	/// </summary>
 	public void SetIndexAndObject(int iIndex, GameObject imageObject){
